@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PoolingObject : MonoBehaviour
+{
+	public PoolingObjectInfo poi;
+}

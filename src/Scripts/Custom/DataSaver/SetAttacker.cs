@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SetAttacker : MonoBehaviour
+{
+    public Unit attacker;
+    public long damage;
+}

@@ -1,0 +1,5 @@
+public class SelectItemInfo
+{
+	public ItemInfo item;
+	public bool selected = true;
+}
