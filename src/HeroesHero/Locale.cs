@@ -17,6 +17,7 @@ public class Locale : Singleton<Locale>
 {
 	public void Init()
 	{
+		if (Locale.dictLocale.Count == 0)
 		this.LoadLocaleData(Locale.dictLocale);
 	}
 

@@ -1178,7 +1178,7 @@ public class UserCharacterData {
 		return false;
 	}
 
-	public List<UserCharacterInfo> GetAllocatedCharacterList(eFormationType formationType) {
+	public List<UserCharacterInfo> GetAllocatedCharacterList(eFormationType formationType = eFormationType.All) {
 		List<UserCharacterInfo> list = new List<UserCharacterInfo>();
 		for(int i = 0; i < GetCharacterList().Count; i++) {
 			UserCharacterInfo character = GetCharacterList()[i];

@@ -13,6 +13,7 @@ public enum eArchivementType {
 }
 public enum eLeaderBoardType {
 	STAGE_LEVEL = 0,
+	STAGE_CLEAR_RANKING = STAGE_LEVEL, // UserData reports the cleared stage to the stage leaderboard
 }
 
 public class GPGSManager : Singleton<GPGSManager> {

@@ -29,7 +29,7 @@ public class AssetUI : SingletonMono_Destroyable<AssetUI>, iMessageBox
     Util.DestroyChild(grid.gameObject, true);
   }
 
-  public void AddAsset(Server20.eAssetType[] asset)
+  public void AddAsset(params Server20.eAssetType[] asset)
   {
     if (ieAddAsset1 != null)
     {
@@ -40,7 +40,7 @@ public class AssetUI : SingletonMono_Destroyable<AssetUI>, iMessageBox
     StartCoroutine(ieAddAsset1);
   }
 
-  public void AddAsset(ItemInfo[] item)
+  public void AddAsset(params ItemInfo[] item)
   {
     if (ieAddAsset2 != null)
     {

@@ -226,3 +226,53 @@ public class ConvertItem : MonoBehaviour, iMessageBox
     }
 
 }
+
+// 아이템 변환 팝업: 같은 아이템의 등급마다 ConvertItem 을 보여주고, 변환 후 개수를 갱신한다.
+public class ItemConvert : MonoBehaviour
+{
+    public UILabel title;
+    public UIGrid grid;
+    public UIScrollView scrollView;
+
+    private List<ConvertItem> itemList = new List<ConvertItem>();
+
+    public void Show(ItemInfo item)
+    {
+        title.text = Locale.Text("아이템 변환");
+
+        Util.DestroyChild(grid.gameObject, true);
+        itemList.Clear();
+
+        // 선택한 아이템의 C 등급부터 S 아래 등급까지 한 줄씩
+        for (Server20.eItemQuality quality = Server20.eItemQuality.C; quality < Server20.eItemQuality.S; quality++)
+        {
+            ItemInfo qualityItem = item.ShallowCopy(false);
+            qualityItem.itemQuality = quality;
+
+            GameObject go = Util.CreateGameObject(eGamePrefabType.UI, "ConvertItem");
+            go.transform.SetParent(grid.transform);
+            go.transform.localScale = Vector3.one;
+            go.transform.localPosition = Vector3.zero;
+
+            ConvertItem convertItem = go.GetComponent<ConvertItem>();
+            convertItem.Init(qualityItem, scrollView, this, quality == item.itemQuality);
+            itemList.Add(convertItem);
+        }
+
+        grid.Reposition();
+    }
+
+    public void UpdateCount()
+    {
+        for (int i = 0; i < itemList.Count; i++)
+        {
+            itemList[i].UpdateCount();
+        }
+    }
+
+    public void OnClick_Close()
+    {
+        SoundManager.PlayButtonClick();
+        SingletonMono_Destroyable<MessageBoxManager>.Instance.CloseMessageBox(eMessageBoxResult.Close);
+    }
+}

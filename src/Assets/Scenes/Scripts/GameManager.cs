@@ -12,6 +12,7 @@ public enum eGameType
     PvP = 1,
     Dungeon = 2,
     WorldMapDungeon = 3,
+    InGame = Stage, // MainMenu: PvP arrow only while playing stages
 };
 
 public class GameManager : SingletonMono_Destroyable<GameManager>, iFadeInOut, iWWWResult, iMessageBox
@@ -184,7 +185,7 @@ public class GameManager : SingletonMono_Destroyable<GameManager>, iFadeInOut, i
 
         Singleton<DataManager>.Instance.Init();
         
-        while (Singleton<DataManager>.Instance.userData.initLoadUserDataResult == eInitLoadUserDataResult.None)
+        while (Singleton<DataManager>.Instance.userData.initLoadUserDataResult == eLoadingDataResult.InProgress)
         {
             yield return null;
         }

@@ -26,7 +26,7 @@ public class AccountItem : MonoBehaviour, iWWWResult
         UserCharacterInfoClass[] heroList = JsonReader.Deserialize<UserCharacterInfoClass[]>(account.userCharacterData);
         for (int i = 0; i < heroList.Length; i++)
         {
-            if (heroList[i].allPosition == eHeroPosition.None)
+            if (heroList[i].allPosition == eUnitPosition.None)
             {
                 continue;
             }

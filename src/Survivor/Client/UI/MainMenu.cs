@@ -21,7 +21,7 @@ public class MainMenu : SingletonMono_Destroyable<MainMenu>
         {
             menuItem[i] = menuContent[i].GetComponent<iMenu>();
 
-            if(Singleton<Locale>.Instance.GetCurrentSupportLanguage() == SystemLanguage.Korean)
+            if(Singleton<Locale>.Instance.GetCurrentSupportLanguage() == Server20.eSupportLanguage.Korean)
             {
                 menuButtonLabel[i].trueTypeFont = UIManager.Instance.trajanTextFont;
                 menuButtonLabel[i].spacingX = -2;

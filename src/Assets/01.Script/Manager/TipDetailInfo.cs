@@ -1,0 +1,29 @@
+using UnityEngine;
+
+// 게임 팁 자세히 보기
+public class TipDetailInfo : MonoBehaviour
+{
+    public UILabel title;
+    public UILabel content;
+    public UILabel ok;
+
+    private int index;
+
+    public void Show(int i)
+    {
+        TipMassageManager tip = SingletonMono_Destroyable<TipMassageManager>.Instance;
+        index = Mathf.Clamp(i, 0, tip.GetTipCount() - 1);
+
+        Util.SetTitleFont(title);
+        title.text = tip.GetTipTitle(index);
+        content.text = tip.GetTipDetail(index);
+        ok.text = Locale.Text("확인");
+    }
+
+    // button click
+    public void OnClick_Ok()
+    {
+        SoundManager.PlayButtonClick();
+        SingletonMono_Destroyable<MessageBoxManager>.Instance.CloseMessageBox(eMessageBoxResult.Confirm);
+    }
+}

@@ -1,0 +1,28 @@
+// order: MissionData builds missions 0..22 in play order; Max = none left
+public enum eMissionID
+{
+    QuestOpen = 0,
+    SetQuestAuto,
+    HeroLevelUp,
+    AutoEquipItem,
+    RuneEquip,
+    ItemExtract,
+    ItemReinforce,
+    StageClear,
+    Rebirth,
+    HeroReinforce,
+    HeroSkillLevelUp,
+    HeroPromote,
+    HeroPurchase,
+    HeroFormation,
+    ReQuestOpen,
+    ReSetQuestAuto,
+    HeroAutoLevelUp,
+    DungeonClear,
+    ArtifactPurchase,
+    ArtifactAllocate,
+    FreeGameSpeedUse,
+    BeginnerPvP,
+    MissionAllClear,
+    Max,
+}

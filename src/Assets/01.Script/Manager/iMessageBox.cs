@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface iMessageBox
+{
+    void OnResult(eMessageBoxType messageBoxType, eMessageBoxResult result, GameObject go);
+}

@@ -1,0 +1,7 @@
+public enum eCharacterStatType
+{
+    All = 0,
+    HeroAbility,
+    Equipment,
+    Etc,
+}

@@ -1,0 +1,171 @@
+using Server20;
+using UnityEngine;
+
+// 시스템 팝업: 서버 연결 확인(CheckConnect)과 연결 오류, 재로그인, 게임 종료 확인 팝업.
+public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>, iWWWResult
+{
+    public static bool isShow = false;
+
+    public GameObject popup;
+    public UILabel title;
+    public UILabel content;
+    public UILabel okLabel;
+    public UILabel cancelLabel;
+    public GameObject cancelButton;
+
+    eSystemPopupType popupType;
+    int checkConnectCount = 0;
+    bool finishCheck = false;
+
+    static SystemPopupManager()
+    {
+        UnityPlayer.OnReset += () => { isShow = false; };
+    }
+
+    #region Init
+    // 서버 연결을 확인한다. 확인이 끝나면 IsFinishCheck() 가 true.
+    public void Init()
+    {
+        finishCheck = false;
+        checkConnectCount = 0;
+        isShow = false;
+        popup.SetActive(false);
+
+        DoCheckConnect();
+    }
+
+    void DoCheckConnect()
+    {
+        checkConnectCount++;
+
+        RequestCheckConnectClass request = new RequestCheckConnectClass();
+        request.package = Global.PACKAGE;
+        request.userID = Singleton<DataManager>.Instance.GetUserID();
+        request.clientOS = Util.GetOS();
+        request.lang = Singleton<Locale>.Instance.GetCurrentSupportLanguage();
+        request.requestMailList = false;
+
+        SingletonMono<WWWManager>.Instance.CallServerAPI(this, eServerAPIType.CheckConnect, request.ToJson());
+    }
+
+    public bool IsFinishCheck()
+    {
+        return finishCheck;
+    }
+
+    public int GetCheckConnectCount()
+    {
+        return checkConnectCount;
+    }
+
+    public void OnResult(eServerAPIType apiType, eServerResult result, object data)
+    {
+        if (apiType != eServerAPIType.CheckConnect)
+            return;
+
+        if (result != eServerResult.OK)
+        {
+            Show(eSystemPopupType.RetryConnectToServer);
+            return;
+        }
+
+        CheckConnectClass checkConnect = data as CheckConnectClass;
+        // 서버가 보낸 공지 팝업
+        if (checkConnect != null && checkConnect.systemPopupID != 0)
+        {
+            Show(checkConnect.systemPopup, checkConnect.systemMessageTitle, checkConnect.systemMessageContent, checkConnect.systemMessageButton, string.Empty);
+        }
+
+        finishCheck = true;
+    }
+    #endregion
+
+    #region Show
+    public void Show(eSystemPopupType popupType, string title = "", string content = "", string ok = "", string cancel = "")
+    {
+        this.popupType = popupType;
+
+        if (title == string.Empty)
+            title = GetDefaultTitle(popupType);
+        if (content == string.Empty)
+            content = GetDefaultContent(popupType);
+        if (ok == string.Empty)
+            ok = Locale.Text("확인");
+        if (cancel == string.Empty)
+            cancel = Locale.Text("취소");
+
+        this.title.text = title;
+        this.content.text = content;
+        this.okLabel.text = ok;
+        this.cancelLabel.text = cancel;
+        // 게임 종료 확인만 취소할 수 있다.
+        cancelButton.SetActive(popupType == eSystemPopupType.GameQuit);
+
+        popup.SetActive(true);
+        isShow = true;
+    }
+
+    string GetDefaultTitle(eSystemPopupType popupType)
+    {
+        switch (popupType)
+        {
+            case eSystemPopupType.GameQuit:
+                return Locale.Text("게임 종료");
+            default:
+                return Locale.Text("알림");
+        }
+    }
+
+    string GetDefaultContent(eSystemPopupType popupType)
+    {
+        switch (popupType)
+        {
+            case eSystemPopupType.GameQuit:
+                return Locale.Text("게임을 종료하시겠습니까?");
+            case eSystemPopupType.RetryConnectToServer:
+                return Locale.Text("서버와 연결이 원활하지 않습니다.\r\n다시 시도합니다.");
+            case eSystemPopupType.ErrorConnectToServer:
+                return Locale.Text("서버에 연결할 수 없습니다.\r\n게임을 종료합니다.");
+            case eSystemPopupType.NeedToReLogin:
+                return Locale.Text("계정이 변경되었습니다.\r\n게임을 다시 실행해 주세요.");
+            default:
+                return string.Empty;
+        }
+    }
+
+    public void Close()
+    {
+        popup.SetActive(false);
+        isShow = false;
+    }
+    #endregion
+
+    #region OnClick
+    public void OnClick_OK()
+    {
+        SoundManager.PlayButtonClick();
+        Close();
+
+        switch (popupType)
+        {
+            case eSystemPopupType.GameQuit:
+            case eSystemPopupType.ErrorConnectToServer:
+            case eSystemPopupType.NeedToReLogin:
+                Application.Quit();
+                break;
+
+            case eSystemPopupType.RetryConnectToServer:
+                // 연결 확인 중이었으면 다시 확인한다.
+                if (!finishCheck)
+                    DoCheckConnect();
+                break;
+        }
+    }
+
+    public void OnClick_Cancel()
+    {
+        SoundManager.PlayButtonClick();
+        Close();
+    }
+    #endregion
+}

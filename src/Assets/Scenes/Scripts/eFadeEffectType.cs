@@ -1,0 +1,4 @@
+public enum eFadeEffectType
+{
+    Mesh = 0,
+}

@@ -1,0 +1,5 @@
+public enum eFadeType
+{
+    FadeIn = 0,
+    FadeOut,
+}

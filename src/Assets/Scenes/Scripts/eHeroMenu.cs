@@ -1,0 +1,5 @@
+public enum eHeroMenu
+{
+    Main = 0,
+    DPS,
+}

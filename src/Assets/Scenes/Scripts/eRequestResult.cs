@@ -1,0 +1,6 @@
+public enum eRequestResult
+{
+    None = 0,
+    Success,
+    Fail,
+}

@@ -1,0 +1,4 @@
+public interface iFadeInOut
+{
+    void OnComplete(eFadeType fadeType, eFadeEffectType fadeEffectType);
+}

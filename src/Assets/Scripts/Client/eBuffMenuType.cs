@@ -1,0 +1,7 @@
+public enum eBuffMenuType
+{
+    None = 0,
+    Speed,
+    AutoLevelUp,
+    Pause,
+}

@@ -1,0 +1,5 @@
+public enum eSwipeDirection
+{
+    Left = 0,
+    Right,
+}

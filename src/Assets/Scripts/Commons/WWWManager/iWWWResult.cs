@@ -1,0 +1,4 @@
+public interface iWWWResult
+{
+    void OnResult(eServerAPIType apiType, eServerResult result, object data);
+}

@@ -1,0 +1,5 @@
+public enum eDialogDirection
+{
+    LEFT = 0,
+    RIGHT,
+}

@@ -1,0 +1,5 @@
+public enum PopupAnimationType
+{
+    Open = 0,
+    Close,
+}

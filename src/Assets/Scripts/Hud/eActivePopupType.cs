@@ -1,0 +1,6 @@
+public enum eActivePopupType
+{
+    None = 0,
+    Popup,
+    MessageBox,
+}

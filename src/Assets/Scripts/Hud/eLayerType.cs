@@ -1,0 +1,8 @@
+public enum eLayerType
+{
+    UI = 0,
+    NGUIEffect,
+    MessageBox,
+    MessageBoxBack,
+    WorldMapUI,
+}

@@ -1,0 +1,6 @@
+public enum eBuffType
+{
+    None = 0,
+    Buff,
+    Debuff,
+}

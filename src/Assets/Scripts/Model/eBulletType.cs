@@ -1,0 +1,9 @@
+public enum eBulletType
+{
+    Bullet = 0,
+    Direct,
+    FlyToGoal,
+    FlyToDirection,
+    CurveToGoal,
+    DelayDamage,
+}

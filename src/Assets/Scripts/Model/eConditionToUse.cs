@@ -1,0 +1,5 @@
+public enum eConditionToUse
+{
+    None = 0,
+    BelowValue,
+}

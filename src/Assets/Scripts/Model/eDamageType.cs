@@ -1,0 +1,7 @@
+public enum eDamageType
+{
+    None = 0,
+    PhysicsDamage,
+    MagicDamage,
+    Heal,
+}

@@ -1,0 +1,23 @@
+public enum eSkillEffectType
+{
+    None = 0,
+    Stun,
+    Chilling,
+    AttackSpeedUp,
+    BloodLust,
+    RageOfBlood,
+    Blessing,
+    Gigantic,
+    Clean,
+    DotHeal,
+    PoisonCloud,
+    HPSteel,
+    LastHit,
+    DamageReflect,
+    ReduceDamage,
+    AttackDamageReduce,
+    AllDamageHitRateReduce,
+    InvincibleAll,
+    InvinciblePhysics,
+    InvincibleMagic,
+}

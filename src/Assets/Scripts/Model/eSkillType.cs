@@ -1,0 +1,10 @@
+public enum eSkillType
+{
+    Normal = 0,
+    Active,
+    ActiveStand,
+    ActiveDebuff,
+    Buff,
+    Debuff,
+    Passive,
+}

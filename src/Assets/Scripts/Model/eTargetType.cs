@@ -1,0 +1,7 @@
+public enum eTargetType
+{
+    None = 0,
+    Self,
+    Ally,
+    Enemy,
+}

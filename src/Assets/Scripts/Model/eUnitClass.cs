@@ -1,0 +1,6 @@
+public enum eUnitClass
+{
+    Melee = 0,
+    Range,
+    Mage,
+}

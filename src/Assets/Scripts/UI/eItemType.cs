@@ -1,0 +1,7 @@
+public enum eItemType
+{
+    Equipment = 0,
+    Rune,
+    Consumeable,
+    Etc,
+}

@@ -1,0 +1,7 @@
+public enum eToastType
+{
+    NormalMessage = 0,
+    CenterMessage,
+    EventMessage,
+    WorldMapMessage,
+}

@@ -1,0 +1,5 @@
+public enum eAlramType
+{
+    Mail = 0,
+    Archivement,
+}

@@ -1,0 +1,4 @@
+public enum eEmoticonType
+{
+    Smile1 = 0,
+}

@@ -1,0 +1,4 @@
+public enum eGetMoveDirection
+{
+    None = 0,
+}

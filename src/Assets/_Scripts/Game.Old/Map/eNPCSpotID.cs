@@ -1,0 +1,6 @@
+public enum eNPCSpotID
+{
+    None = 0,
+    WorkerBase,
+    Forest,
+}

@@ -1,0 +1,5 @@
+public enum eNPCState
+{
+    Idle = 0,
+    Move,
+}

@@ -1,0 +1,6 @@
+public enum eWorkerState
+{
+    None = 0,
+    Empty,
+    Working,
+}

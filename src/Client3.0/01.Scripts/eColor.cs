@@ -1,0 +1,6 @@
+public enum eColor
+{
+    White = 0,
+    Red,
+    Green,
+}

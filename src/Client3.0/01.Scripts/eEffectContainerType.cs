@@ -1,0 +1,5 @@
+public enum eEffectContainerType
+{
+    Body = 0,
+    Head,
+}

@@ -1,0 +1,7 @@
+public enum eGamePrefabType
+{
+    UI = 0,
+    Unit,
+    Effect,
+    Bullet,
+}

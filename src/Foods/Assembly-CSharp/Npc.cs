@@ -1,0 +1,15 @@
+// 월드맵에서 일을 받을 수 있는 NPC (WorldMap.GetIdleNpc가 찾은 WorldMapNPC를 가리킨다. 없으면 null)
+public class Npc
+{
+    public WorldMapNPC worldMapNPC;
+
+    public static implicit operator Npc(WorldMapNPC worldMapNPC)
+    {
+        if (worldMapNPC == null)
+        {
+            return null;
+        }
+
+        return new Npc() { worldMapNPC = worldMapNPC };
+    }
+}

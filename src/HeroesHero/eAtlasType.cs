@@ -1,0 +1,6 @@
+public enum eAtlasType
+{
+    UIIcon = 0,
+    ShopIcon,
+    SpellIcon2,
+}

@@ -1,0 +1,12 @@
+public enum eEquipmentType
+{
+    Weapon = 0,
+    Helmet,
+    Armor,
+    Pants,
+    Boots,
+    Glove,
+    Necklace,
+    Trinket,
+    Ring,
+}

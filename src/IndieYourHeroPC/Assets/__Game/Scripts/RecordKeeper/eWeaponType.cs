@@ -1,0 +1,6 @@
+public enum eWeaponType
+{
+    Sword = 0,
+    Bow,
+    Staff,
+}

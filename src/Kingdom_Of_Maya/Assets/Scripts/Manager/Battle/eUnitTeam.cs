@@ -1,0 +1,5 @@
+public enum eUnitTeam
+{
+    Ally = 0,
+    Enemy,
+}

@@ -1,0 +1,5 @@
+public enum eOptionControl
+{
+    Button = 0,
+    Slider,
+}

@@ -1,0 +1,4 @@
+public interface iOptionButton
+{
+    void SetSelect(OptionButton button);
+}

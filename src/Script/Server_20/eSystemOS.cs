@@ -1,0 +1,4 @@
+public enum eSystemOS
+{
+    Android = 0,
+}

@@ -1,0 +1,6 @@
+public enum eFormationType
+{
+    All = 0,
+    Stage,
+    PvP,
+}

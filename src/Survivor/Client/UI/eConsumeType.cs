@@ -1,0 +1,4 @@
+public enum eConsumeType
+{
+    Portion = 0,
+}

@@ -1,0 +1,5 @@
+public interface iMenu
+{
+    void Show(bool reload = false);
+    void Hide();
+}

@@ -1,0 +1,4 @@
+public enum eWorldMapMenu
+{
+    Storage = 0,
+}

@@ -1,0 +1,6 @@
+public enum eLoadingDataResult
+{
+    InProgress = 0,
+    Done,
+    Error,
+}

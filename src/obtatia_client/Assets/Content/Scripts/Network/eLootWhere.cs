@@ -1,0 +1,5 @@
+public enum eLootWhere
+{
+    Etc = 0,
+    WorldMapDungeon,
+}

@@ -1,0 +1,6 @@
+public enum ePosDirection
+{
+    Auto = 0,
+    Left,
+    Center,
+}

@@ -1,0 +1,5 @@
+public enum eToastMessage
+{
+    FullInventory = 0,
+    FullStorage,
+}

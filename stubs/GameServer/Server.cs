@@ -1,0 +1,391 @@
+// Stand-in for the game's server: a plain HTTP server on 127.0.0.1 that answers each Mode that WWWManager sends,
+// in WWWManager's encoding (form fields zipped as Util.ToZip writes them, answers zipped JSON), keeping each player's data.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Server
+    {
+        public string Url;
+        // the version the server announces (GetVersion, CheckConnect); a client below it must update
+        public string Version = Environment.GetEnvironmentVariable("GAME_SERVER_VERSION") ?? "1.0.0";
+        public readonly List<JObject> Contacts = new List<JObject>();
+
+        readonly string folder;
+        readonly HttpListener listener = new HttpListener();
+        readonly Dictionary<string, JObject> players = new Dictionary<string, JObject>();
+        readonly Dictionary<string, int> coupons = new Dictionary<string, int>();
+        readonly object gate = new object();
+
+        public static Server Start(string folder)
+        {
+            Server server = new Server(folder);
+            server.listener.Start();
+            server.listener.BeginGetContext(server.OnContext, null);
+            return server;
+        }
+
+        Server(string folder)
+        {
+            this.folder = folder;
+            Directory.CreateDirectory(Path.Combine(folder, "players"));
+            foreach (string file in Directory.GetFiles(Path.Combine(folder, "players"), "*.json"))
+            {
+                JObject player = JObject.Parse(File.ReadAllText(file));
+                players[(string)player["userID"]] = player;
+            }
+            // coupons.json: { "CODE": couponType, ... }: the codes this server knows
+            string couponFile = Path.Combine(folder, "coupons.json");
+            if (File.Exists(couponFile))
+                foreach (var pair in JObject.Parse(File.ReadAllText(couponFile))) coupons[pair.Key] = (int)pair.Value;
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Url);
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+        }
+
+        #region encoding
+        // the same as the game's Util.ToZip / ToUnZip: UTF-8, raw deflate, Base64
+        public static string Zip(string text)
+        {
+            MemoryStream output = new MemoryStream();
+            using (DeflateStream deflate = new DeflateStream(output, CompressionLevel.Optimal, true))
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
+                deflate.Write(bytes, 0, bytes.Length);
+            }
+            return Convert.ToBase64String(output.ToArray());
+        }
+
+        public static string UnZip(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return string.Empty;
+            using (DeflateStream deflate = new DeflateStream(new MemoryStream(Convert.FromBase64String(text)), CompressionMode.Decompress))
+            using (StreamReader reader = new StreamReader(deflate, Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
+        static Dictionary<string, string> ReadForm(string body)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = pair.IndexOf('=');
+                string name = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq).Replace('+', ' '));
+                string value = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+                fields[name] = UnZip(value);
+            }
+            return fields;
+        }
+        #endregion
+
+        void OnContext(IAsyncResult ar)
+        {
+            HttpListenerContext context;
+            try { context = listener.EndGetContext(ar); }
+            catch (Exception) { return; }
+            listener.BeginGetContext(OnContext, null);
+            int status = 200;
+            string answer;
+            try
+            {
+                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                Dictionary<string, string> form = ReadForm(body);
+                form.TryGetValue("Data", out string data);
+                lock (gate) answer = Answer(form.TryGetValue("Mode", out string mode) ? mode : string.Empty,
+                    string.IsNullOrEmpty(data) ? new JObject() : JObject.Parse(data), ref status);
+            }
+            catch (Exception e)
+            {
+                status = 500;
+                answer = e.Message;
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+            context.Response.StatusCode = status;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        static string Json(object value) => Zip(JsonConvert.SerializeObject(value));
+
+        static string Now() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+
+        JObject Player(string userID) => userID != null && players.TryGetValue(userID, out JObject p) ? p : null;
+
+        // a player's server record: userID, userNo, the saved data (as the game sent it) and what the server keeps beside it
+        JObject NewPlayer(string userID)
+        {
+            JObject p = new JObject
+            {
+                ["userID"] = userID, ["userNo"] = players.Count + 1, ["userGID"] = string.Empty, ["save"] = null,
+                ["respectLog"] = new JArray(), ["battleLog"] = new JArray(), ["events"] = new JArray(),
+                ["dailyPackage"] = new JObject(), ["block"] = false,
+            };
+            players[userID] = p;
+            return p;
+        }
+
+        void Keep(JObject p) => File.WriteAllText(Path.Combine(folder, "players", Uri.EscapeDataString((string)p["userID"]) + ".json"), p.ToString());
+
+        static JObject UserSave(JObject p)
+        {
+            string text = (string)p["save"]?["_userSaveData"];
+            return string.IsNullOrEmpty(text) ? new JObject() : JObject.Parse(text);
+        }
+
+        static int Rating(JObject p, int pvpType) => (int?)UserSave(p)["myPvPInfo"]?["rating"]?[pvpType] ?? 0;
+
+        IEnumerable<JObject> Others(string userID) => players.Values.Where(x => (string)x["userID"] != userID && x["save"] != null && x["save"].Type != JTokenType.Null).OrderBy(x => (int)x["userNo"]);
+
+        JObject ArmyUser(JObject p)
+        {
+            JObject save = UserSave(p);
+            return new JObject
+            {
+                ["userNo"] = p["userNo"], ["userID"] = p["userID"], ["nickname"] = save["nickName"] ?? string.Empty,
+                ["portrait"] = save["portraitIndex"] ?? 0, ["realMaxStage"] = save["realMaxStageLevel"] ?? 1,
+                ["stage"] = save["currentStageLevel"] ?? 1, ["badgeLevel"] = save["badgeLevel"] ?? 0,
+                ["clearedStageCount"] = p["clearedStage"] ?? 0, ["getDate"] = Now(),
+            };
+        }
+
+        static JObject NewSaveData()
+        {
+            // a new player: nothing saved yet; the game makes its default data
+            JObject save = new JObject { ["_userSaveData"] = "{}" };
+            foreach (string name in new[] { "_userCharacterData", "_userInventoryData", "_userStorageData", "_userRuneInventoryData", "_userArtifactData",
+                "_questData", "_dungeonData", "_storeData", "_mailData", "_archivementData", "_missionData", "_worldMapDungeonData", "_worldMapNPCData" })
+                save[name] = string.Empty;
+            return save;
+        }
+
+        JObject VersionObject()
+        {
+            string[] v = Version.Split('.');
+            return new JObject { ["buildVersion"] = int.Parse(v[0]), ["majorVersion"] = int.Parse(v[1]), ["minorVersion"] = int.Parse(v[2]) };
+        }
+
+        string Answer(string mode, JObject data, ref int status)
+        {
+            string userID = (string)data["userID"];
+            JObject me = Player(userID);
+            switch (mode)
+            {
+                case "GetVersion":
+                    return Json(VersionObject());
+                case "GetNewAppURL":
+                case "GetNewDownloadURL":
+                    return Url + "app";
+                case "GetServerTime":
+                    return JsonConvert.SerializeObject(new JObject { ["ServerTime"] = Zip(Now()) });
+                case "CheckConnect":
+                    return Json(new JObject
+                    {
+                        ["serverVersion"] = VersionObject(), ["mailList"] = new JArray(),
+                        ["respectCount"] = me?["respectLog"]?.Count() ?? 0,
+                    });
+                case "LoadUserData":
+                    if (me == null) me = NewPlayer(userID);
+                    if (!string.IsNullOrEmpty((string)data["userGID"])) me["userGID"] = data["userGID"];
+                    Keep(me);
+                    return Json(me["save"] is JObject saved ? saved : NewSaveData());
+                case "SaveUserData":
+                    {
+                        string id = (string)JObject.Parse((string)data["_userSaveData"] ?? "{}")["userID"];
+                        JObject p = Player(id) ?? NewPlayer(id);
+                        p["save"] = data;
+                        Keep(p);
+                        return "OK";
+                    }
+                case "GetUserInfo":
+                    {
+                        JObject p = Player(userID);
+                        return p?["save"] is JObject info ? Json(info) : string.Empty;
+                    }
+                case "SetBlock":
+                    if (me != null) { me["block"] = true; Keep(me); }
+                    return "OK";
+                case "SearchPvP":
+                    {
+                        int type = (int)data["pvpType"];
+                        int rating = me != null ? Rating(me, type) : 0;
+                        JObject opponent = Others(userID).OrderBy(x => Math.Abs(Rating(x, type) - rating)).FirstOrDefault();
+                        if (opponent == null) return string.Empty;
+                        return Json(new JObject { ["pvpNo"] = opponent["userNo"], ["opponent"] = opponent["save"] });
+                    }
+                case "SendPvPWin":
+                    {
+                        JObject opponent = players.Values.FirstOrDefault(x => (int)x["userNo"] == (int)data["pvpNo"]);
+                        if (me == null || opponent == null) { status = 404; return string.Empty; }
+                        // the loser's log: a defence lost against me
+                        ((JArray)opponent["battleLog"]).Add(new JObject { ["pvpType"] = 0, ["opponentID"] = userID, ["nickname"] = UserSave(me)["nickName"], ["portraitIndex"] = UserSave(me)["portraitIndex"] ?? 0, ["result"] = 1, ["date"] = Now() });
+                        ((JArray)me["battleLog"]).Add(new JObject { ["pvpType"] = 0, ["opponentID"] = opponent["userID"], ["nickname"] = UserSave(opponent)["nickName"], ["portraitIndex"] = UserSave(opponent)["portraitIndex"] ?? 0, ["result"] = 0, ["date"] = Now() });
+                        Keep(opponent); Keep(me);
+                        return "OK";
+                    }
+                case "RankingList":
+                    {
+                        int type = (int)data["pvpType"];
+                        List<JObject> list = players.Values.Where(x => x["save"] is JObject).OrderByDescending(x => Rating(x, type)).ThenBy(x => (int)x["userNo"]).ToList();
+                        JArray ranking = new JArray();
+                        JObject mine = null;
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            JObject save = UserSave(list[i]);
+                            JObject info = new JObject { ["userID"] = list[i]["userID"], ["pvpType"] = type, ["nickName"] = save["nickName"] ?? string.Empty, ["portraitIndex"] = save["portraitIndex"] ?? 0, ["ranking"] = i + 1, ["rating"] = Rating(list[i], type), ["rankGrade"] = save["badgeLevel"] ?? 0 };
+                            ranking.Add(info);
+                            if ((string)list[i]["userID"] == userID) mine = info;
+                        }
+                        return Json(new JObject { ["myRanking"] = mine, ["rankingList"] = ranking });
+                    }
+                case "GetPvPInfo":
+                    {
+                        string finish = DateTime.Now.Date.AddDays(7 - (int)DateTime.Now.DayOfWeek).ToString("yyyy-MM-dd HH:mm:ss");
+                        return Json(new JObject { ["seasonCount"] = new JArray(1, 1, 1, 1), ["seasonFinishDate"] = new JArray(finish, finish, finish, finish) });
+                    }
+                case "GetMyPvPInfo":
+                    {
+                        JObject info = me != null ? UserSave(me)["myPvPInfo"] as JObject : null;
+                        info = info ?? new JObject { ["rating"] = new JArray(0, 0, 0, 0, 0), ["ranking"] = new JArray(0, 0, 0, 0, 0), ["grade"] = new JArray(0, 0, 0, 0, 0) };
+                        JArray ranking = new JArray();
+                        for (int type = 0; type < 5; type++)
+                            ranking.Add(me == null ? 0 : 1 + players.Values.Count(x => x != me && x["save"] is JObject && Rating(x, type) > Rating(me, type)));
+                        info["ranking"] = ranking;
+                        return Json(info);
+                    }
+                case "GetPvPRewardInfo":
+                    {
+                        JArray rankingList = new JArray();
+                        for (int type = 0; type < 4; type++)
+                        {
+                            JArray items = new JArray();
+                            for (int tier = 0; tier < 6; tier++)
+                                items.Add(new JObject { ["tier"] = tier, ["asset"] = new JArray(2, 5), ["amount"] = new JArray(100 * (6 - tier), 10 * (6 - tier)) });
+                            rankingList.Add(new JObject { ["rewardItem"] = items });
+                        }
+                        return Json(new JObject { ["rankingList"] = rankingList });
+                    }
+                case "BattleLogList":
+                    return Json(new JObject { ["battleLogList"] = me?["battleLog"] ?? new JArray() });
+                case "VertifyBilling":
+                    // billing is never verified here: every purchase is refused
+                    status = 403;
+                    return string.Empty;
+                case "DeleteMail":
+                    return "OK";
+                case "GetEventList":
+                    return Json(new JObject { ["eventInfoList"] = me?["events"] ?? new JArray() });
+                case "SendEventInfo":
+                    if (me != null)
+                    {
+                        JArray events = (JArray)me["events"];
+                        foreach (JToken e in events.Where(e => (int)e["eventNo"] == (int)data["eventNo"]).ToList()) e.Remove();
+                        Keep(me);
+                    }
+                    return "OK";
+                case "SetSendDailyPackage":
+                    {
+                        string key = ((int?)data["packageType"] ?? 0).ToString();
+                        string today = DateTime.Now.ToString("yyyy-MM-dd");
+                        bool send = me != null && (string)me["dailyPackage"][key] != today;
+                        if (send) { me["dailyPackage"][key] = today; Keep(me); }
+                        return Json(new JObject { ["needToSendReward"] = send });
+                    }
+                case "SendContact":
+                    Contacts.Add(data);
+                    File.AppendAllText(Path.Combine(folder, "contacts.txt"), data.ToString(Formatting.None) + "\n");
+                    return "OK";
+                case "GetAccountList":
+                    {
+                        string gid = (string)data["userGID"];
+                        JArray list = new JArray();
+                        foreach (JObject p in players.Values.Where(x => !string.IsNullOrEmpty(gid) && (string)x["userGID"] == gid && x["save"] is JObject))
+                        {
+                            JObject save = UserSave(p);
+                            list.Add(new JObject { ["userID"] = p["userID"], ["nickname"] = save["nickName"] ?? string.Empty, ["portrait"] = save["portraitIndex"] ?? 0, ["userCharacterData"] = p["save"]["_userCharacterData"] });
+                        }
+                        return Json(new JObject { ["accountList"] = list });
+                    }
+                case "ChangeDevice":
+                    {
+                        // the player's data moves to the account of changeID
+                        JObject from = Player((string)data["changeID"]);
+                        if (me == null || from == null) { status = 404; return string.Empty; }
+                        me["save"] = from["save"]?.DeepClone();
+                        Keep(me);
+                        return "OK";
+                    }
+                case "DoRespect":
+                    {
+                        JObject target = Player((string)data["respectTargetUserID"]);
+                        if (me == null || target == null) { status = 404; return string.Empty; }
+                        JObject save = UserSave(me);
+                        ((JArray)target["respectLog"]).Add(new JObject { ["portrait"] = save["portraitIndex"] ?? 0, ["date"] = Now(), ["userID"] = userID, ["userNickName"] = save["nickName"] ?? string.Empty });
+                        Keep(target);
+                        return "OK";
+                    }
+                case "GetRespectLog":
+                    return Json(new JObject { ["logList"] = me?["respectLog"] ?? new JArray() });
+                case "AdLog":
+                    return "OK";
+                case "RequestOtherStageUser":
+                case "RequestResetOtherStageUser":
+                    return Json(new JObject { ["loadedStageUserDataTime"] = Now(), ["armyUserList"] = new JArray(Others(userID).Select(ArmyUser)) });
+                case "RequestOtherStageUserUpdate":
+                    return Json(new JObject { ["armyUserList"] = new JArray(Others(userID).Select(x => new JObject { ["userNo"] = x["userNo"], ["stage"] = UserSave(x)["currentStageLevel"] ?? 1 })) });
+                case "RequestOtherStageUserClearStageUpdate":
+                    foreach (JToken other in (JArray)data["otherUsers"] ?? new JArray())
+                    {
+                        JObject p = players.Values.FirstOrDefault(x => (int)x["userNo"] == (int)other["userNo"]);
+                        if (p != null) { p["clearedStage"] = other["clearedStage"]; Keep(p); }
+                    }
+                    return "OK";
+                case "RequestSeasonBestUser":
+                case "RequestStageProgress":
+                    {
+                        JObject best = mode == "RequestSeasonBestUser" ? (me ?? Others(userID).FirstOrDefault())
+                            : Others(userID).Where(x => (int)(UserSave(x)["currentStageLevel"] ?? 1) >= (int)(data["stage"] ?? 0)).FirstOrDefault();
+                        if (best == null) return string.Empty;
+                        JObject save = UserSave(best);
+                        return Json(new JObject { ["userID"] = best["userID"], ["nickname"] = save["nickName"] ?? string.Empty, ["portrait"] = save["portraitIndex"] ?? 0 });
+                    }
+                case "RequestWorldMapBattleFriendList":
+                    {
+                        JArray list = new JArray();
+                        foreach (JToken no in (JArray)data["userNoList"] ?? new JArray())
+                        {
+                            JObject p = players.Values.FirstOrDefault(x => (int)x["userNo"] == (int)no);
+                            if (p?["save"] is JObject) list.Add(ArmyUser(p));
+                        }
+                        return Json(new JObject { ["friendList"] = list });
+                    }
+                case "RequestCoupon":
+                    {
+                        // known code: result 0 (the reward's couponType); unknown: result 1
+                        string code = (string)data["couponNo"] ?? string.Empty;
+                        bool known = coupons.TryGetValue(code, out int type);
+                        return Json(new JObject { ["result"] = known ? 0 : 1, ["couponType"] = known ? type : 0 });
+                    }
+            }
+            status = 404;
+            return string.Empty;
+        }
+    }
+}

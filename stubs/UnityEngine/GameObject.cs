@@ -1,0 +1,281 @@
+// Stand-in for Unity's GameObject (UnityEngine): a named node of the hierarchy holding components; activity, Find by name/path, GetComponent(s), AddComponent, SendMessage.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal bool m_active = true;
+        internal bool m_asset;          // prefab template from Resources: never in a scene, never updated
+        internal bool m_dontDestroy;
+        Transform m_transform;
+
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, true) { }
+
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (Type t in components)
+                AddComponent(t);
+        }
+
+        internal GameObject(string name, bool register)
+        {
+            this.name = name;
+            m_transform = new Transform();
+            m_transform.InitCopy(this);
+            if (register)
+                UnityPlayer.Register(this);
+        }
+
+        public Transform transform { get { return m_transform; } }
+        public GameObject gameObject { get { return this; } }
+
+        #region activity
+        public bool activeSelf { get { return m_active; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_transform; t != null; t = t.m_parent)
+                {
+                    GameObject go = t.gameObject;
+                    if (!go.m_active || go.m_asset || go.m_destroyed)
+                        return false;
+                }
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_active == value)
+                return;
+            bool was = activeInHierarchy;
+            if (!value && was)
+                UnityPlayer.OnTreeDeactivate(this);
+            m_active = value;
+            if (value && !was && activeInHierarchy)
+                UnityPlayer.WakeTree(this);
+        }
+        #endregion
+
+        #region components
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform))
+                return m_transform;
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            c.InitCopy(this);
+            UnityPlayer.AddedComponent(c);
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        internal IEnumerable<Component> Live()
+        {
+            foreach (Component c in m_components.ToArray())
+                if (!c.m_destroyed)
+                    yield return c;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in Live())
+                if (type.IsInstanceOfType(c))
+                    return c;
+            return null;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in Live())
+                if (c is T t)
+                    return t;
+            return default(T);
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in Live())
+                if (c.GetType().Name == type)
+                    return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (Component c in Live())
+                if (c is T t)
+                    list.Add(t);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (Component c in Live())
+                if (type.IsInstanceOfType(c))
+                    list.Add(c);
+            return list.ToArray();
+        }
+
+        internal void Collect<T>(List<T> list, bool includeInactive, bool first)
+        {
+            if (!includeInactive && !activeInHierarchy)
+                return;
+            foreach (Component c in Live())
+            {
+                if (c is T t)
+                {
+                    list.Add(t);
+                    if (first)
+                        return;
+                }
+            }
+            foreach (Transform child in m_transform.m_children.ToArray())
+            {
+                if (first && list.Count > 0)
+                    return;
+                child.gameObject.Collect(list, includeInactive, first);
+            }
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            Collect(list, includeInactive, true);
+            return list.Count > 0 ? list[0] : default(T);
+        }
+
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (Component c in GetComponentsInChildren(type, includeInactive))
+                return c;
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            Collect(list, includeInactive, false);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var list = new List<Component>();
+            Collect(list, includeInactive, false);
+            return list.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = m_transform; t != null; t = t.m_parent)
+            {
+                if (!t.gameObject.activeInHierarchy)
+                    continue;
+                T c = t.gameObject.GetComponent<T>();
+                if (c != null)
+                    return c;
+            }
+            return default(T);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (Transform t = m_transform; t != null; t = t.m_parent)
+                if (includeInactive || t.gameObject.activeInHierarchy)
+                    list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+        #endregion
+
+        #region messages
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool found = false;
+            foreach (Component c in Live())
+            {
+                if (!(c is MonoBehaviour))
+                    continue;
+                MethodInfo m = UnityPlayer.FindMessage(c.GetType(), methodName, value);
+                if (m == null)
+                    continue;
+                found = true;
+                UnityPlayer.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            }
+            if (!found && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            if (!activeInHierarchy)
+                return;
+            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform child in m_transform.m_children.ToArray())
+                child.gameObject.BroadcastMessage(methodName, parameter, options);
+        }
+        #endregion
+
+        #region Find
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            bool rooted = name.StartsWith("/");
+            string[] parts = name.Trim('/').Split('/');
+            string last = parts[parts.Length - 1];
+            foreach (GameObject go in UnityPlayer.SceneObjects())
+            {
+                if (go.name != last || !go.activeInHierarchy)
+                    continue;
+                Transform t = go.transform;
+                bool ok = true;
+                for (int i = parts.Length - 2; i >= 0 && ok; i--)
+                {
+                    t = t.m_parent;
+                    ok = t != null && t.gameObject.name == parts[i];
+                }
+                if (ok && (!rooted || t.m_parent == null))
+                    return go;
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            foreach (GameObject go in UnityPlayer.SceneObjects())
+                if (go.tag == tag && go.activeInHierarchy)
+                    return go;
+            return null;
+        }
+
+        public bool CompareTag(string tag) { return this.tag == tag; }
+        #endregion
+    }
+}

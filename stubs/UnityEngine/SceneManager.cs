@@ -1,0 +1,42 @@
+// Stand-in for Unity's SceneManager and AsyncOperation (UnityEngine.SceneManagement): scene loads are deferred to the next frame and run the builder UnityPlayer holds for that name.
+using System;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public int priority;
+        public bool allowSceneActivation = true;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public bool isLoaded { get { return name != null; } }
+    }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { UnityPlayer.RequestScene(sceneName, null); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            UnityPlayer.RequestScene(sceneName, op);
+            return op;
+        }
+
+        public static Scene GetActiveScene() { return new Scene { name = UnityPlayer.ActiveSceneName }; }
+    }
+}
