@@ -45,7 +45,8 @@ public static class Program
         for (; errorsShown < UnityPlayer.Errors.Count; errorsShown++)
         {
             Exception e = UnityPlayer.Errors[errorsShown];
-            Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+            string at = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Contains("/src/")) ?? "";
+            Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message + " " + at);
         }
     }
 
@@ -112,6 +113,12 @@ public static class Program
     {
         Component c = Find(target, out _);
         Console.WriteLine(c.GetType().Name + ":");
+        ShowFields(c, "", 0);
+    }
+
+    // the component's labels, buttons and sprites, and those of the game's own components it holds (one level down)
+    static void ShowFields(Component c, string prefix, int depth)
+    {
         for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -119,14 +126,14 @@ public static class Program
                 object v = f.GetValue(c);
                 if (v is Array array)
                 {
-                    for (int i = 0; i < array.Length; i++) ShowValue(f.Name + "[" + i + "]", array.GetValue(i));
+                    for (int i = 0; i < array.Length; i++) ShowValue(prefix + f.Name + "[" + i + "]", array.GetValue(i), depth);
                 }
-                else ShowValue(f.Name, v);
+                else ShowValue(prefix + f.Name, v, depth);
             }
         }
     }
 
-    static void ShowValue(string name, object v)
+    static void ShowValue(string name, object v, int depth)
     {
         switch (v)
         {
@@ -137,6 +144,9 @@ public static class Program
             case UISprite sprite:
                 if (sprite.gameObject.activeInHierarchy)
                     Console.WriteLine("  " + name + ": " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
+                break;
+            case MonoBehaviour game when depth == 0 && game && game.gameObject.activeInHierarchy && game.GetType().Assembly == typeof(GameManager).Assembly:
+                ShowFields(game, name + ".", 1);
                 break;
         }
     }

@@ -10,8 +10,6 @@ namespace UnityEngine
         public float orthographicSize = 1f;
         public bool orthographic = true;
         public float depth;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -48,7 +46,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool mute;
-        public bool playOnAwake = true;
         public float time;
         bool m_playing;
 
@@ -57,9 +54,6 @@ namespace UnityEngine
         public void Play() { m_playing = clip != null; }
         public void Stop() { m_playing = false; time = 0f; }
         public void Pause() { m_playing = false; }
-        public void UnPause() { m_playing = clip != null; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class ParticleSystem : Component
@@ -67,7 +61,6 @@ namespace UnityEngine
         bool m_playing = true;
 
         public bool isPlaying { get { return m_playing; } }
-        public bool isStopped { get { return !m_playing; } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren)
@@ -87,7 +80,6 @@ namespace UnityEngine
                     p.m_playing = false;
         }
 
-        public void Clear() { }
     }
 
     public class Renderer : Component
@@ -95,9 +87,6 @@ namespace UnityEngine
         public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public Material material = new Material();
-        public Material sharedMaterial;
-        public Bounds bounds;
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -106,13 +95,11 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
@@ -135,7 +122,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
     }
 
     public class Collision2D

@@ -5,8 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_components = new List<Component>();
@@ -21,12 +19,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
 
         internal GameObject(string name, bool register)
         {
@@ -85,9 +77,9 @@ namespace UnityEngine
 
         internal IEnumerable<Component> Live()
         {
-            foreach (Component c in m_components.ToArray())
-                if (!c.m_destroyed)
-                    yield return c;
+            for (int i = 0; i < m_components.Count; i++)
+                if (!m_components[i].m_destroyed)
+                    yield return m_components[i];
         }
 
         public Component GetComponent(Type type)
@@ -100,8 +92,8 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component c in Live())
-                if (c is T t)
+            for (int i = 0; i < m_components.Count; i++)
+                if (m_components[i] is T t && !m_components[i].m_destroyed)
                     return t;
             return default(T);
         }
@@ -199,23 +191,13 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
         #endregion
 
         #region messages
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // Calls the method on every script of the object (any visibility); a message nobody takes is an error, as in Unity.
+        public void SendMessage(string methodName, object value)
         {
             bool found = false;
             foreach (Component c in Live())
@@ -228,17 +210,8 @@ namespace UnityEngine
                 found = true;
                 UnityPlayer.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
-            if (!found && options == SendMessageOptions.RequireReceiver)
+            if (!found)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!activeInHierarchy)
-                return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in m_transform.m_children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
         #endregion
 
@@ -266,16 +239,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in UnityPlayer.SceneObjects())
-                if (go.tag == tag && go.activeInHierarchy)
-                    return go;
-            return null;
-        }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
         #endregion
     }
 }

@@ -12,10 +12,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
-        static float s_levelLoadTime;
 
         internal static void Advance(float step)
         {
@@ -26,12 +23,10 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void LevelLoaded() { s_levelLoadTime = time; }
-
         internal static void Reset()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = s_levelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
         }
     }
@@ -48,7 +43,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
         public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
@@ -94,24 +88,16 @@ namespace UnityEngine
     {
         public static int width = 720;
         public static int height = 1280;
-        public static float dpi = 320f;
-        public static int sleepTimeout;
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version = "1.0";
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
         public static string persistentDataPath { get { return UnityPlayer.DataFolder; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static SystemLanguage systemLanguage { get { return UnityPlayer.SystemLanguage ?? SystemLanguage.English; } }
 
         public static void Quit() { UnityPlayer.QuitRequested = true; }
@@ -126,10 +112,8 @@ namespace UnityEngine
         public static string deviceModel { get { return "UnityPlayer stand-in"; } }
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static string deviceUniqueIdentifier { get { return "unityplayer-standin-device"; } }
-        public static string deviceName { get { return "stand-in"; } }
         public static string graphicsDeviceName { get { return "No graphics (stand-in)"; } }
-        public static string operatingSystem { get { return "Stand-in OS (" + Environment.OSVersion + ")"; } }
-        public static int systemMemorySize { get { return 2048; } }
+        public static string operatingSystem { get { return "UnityPlayer stand-in OS"; } }
     }
 
     public enum SystemLanguage
@@ -145,21 +129,15 @@ namespace UnityEngine
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
         public static void StartActivityIndicator() { }
         public static void StopActivityIndicator() { }
-        public static void Vibrate() { }
     }
 
     public static class Debug
     {
         public static void Log(object message) { UnityPlayer.AddLog(Convert.ToString(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { UnityPlayer.AddLog("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { UnityPlayer.AddLog("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { UnityPlayer.Report(exception, null); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
     }
 }

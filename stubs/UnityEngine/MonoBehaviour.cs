@@ -12,8 +12,6 @@ namespace UnityEngine
 
         internal void ResetRuntime() { m_coroutines = new List<Coroutine>(); }
 
-        public static void print(object message) { Debug.Log(message); }
-
         #region coroutines
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
@@ -75,9 +73,7 @@ namespace UnityEngine
         #endregion
 
         #region invoke
-        public void Invoke(string methodName, float time) { UnityPlayer.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { UnityPlayer.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { UnityPlayer.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke() { UnityPlayer.CancelInvoke(this, null); }
 
@@ -96,8 +92,6 @@ namespace UnityEngine
         internal float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     // A running coroutine: a stack of iterators (a yielded IEnumerator runs nested) and what the top one waits for.
     public sealed class Coroutine : YieldInstruction
@@ -196,15 +190,5 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
     #endregion
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public int GetInstanceID() { return m_id; }
-
         #region null semantics
         static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 

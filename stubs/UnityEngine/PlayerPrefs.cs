@@ -45,14 +45,14 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue)
         {
             JToken t = Data[key];
-            return t != null && (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) ? (int)t : defaultValue;
+            return t != null && t.Type == JTokenType.Integer ? (int)t : defaultValue;
         }
 
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             JToken t = Data[key];
-            return t != null && (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) ? (float)t : defaultValue;
+            return t != null && t.Type == JTokenType.Float ? (float)t : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, ""); }

@@ -11,9 +11,6 @@ namespace UnityEngine
     {
         internal byte[] m_bytes = new byte[0];
 
-        public TextAsset() { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
-
         public string text
         {
             get
@@ -23,47 +20,27 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return m_bytes; } }
-
         public override string ToString() { return text; }
     }
 
-    public class Texture : Object
-    {
-        public int width = 1, height = 1;
-    }
+    public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D() { }
-    }
+    public class Texture2D : Texture { }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture = new Texture2D();
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
-    }
+    public class Sprite : Object { }
 
     public class AudioClip : Object
     {
-        public float length;
+        public float length;    // a blank placeholder lasts no time
     }
 
     public class Font : Object { }
-
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { color = source.color; name = source.name; }
-    }
 
     public static class Resources
     {
         static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
-        static readonly Type[] s_placeholders = { typeof(Sprite), typeof(AudioClip), typeof(Texture), typeof(Texture2D), typeof(Font), typeof(Material) };
+        static readonly Type[] s_placeholders = { typeof(Sprite), typeof(AudioClip), typeof(Texture), typeof(Texture2D), typeof(Font) };
 
         internal static void ClearCache() { s_prefabs.Clear(); }
 
@@ -96,10 +73,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // Art folders that are not shipped, by the names the game picks from them (GameManager: BG sprites "bg1".."bg7", "worldmapbg1".."6").
+        // Art folders that are not shipped, by the names the game picks from them (GameManager: BG sprites "bg1".."bg7", "worldmapbg1".."6", "dungeonbg1".."3").
         static readonly Dictionary<string, string[]> s_artFolders = new Dictionary<string, string[]>
         {
-            { "BG", new[] { "bg1", "bg2", "bg3", "bg4", "bg5", "bg6", "bg7", "worldmapbg1", "worldmapbg2", "worldmapbg3", "worldmapbg4", "worldmapbg5", "worldmapbg6" } },
+            { "BG", new[] { "bg1", "bg2", "bg3", "bg4", "bg5", "bg6", "bg7", "worldmapbg1", "worldmapbg2", "worldmapbg3", "worldmapbg4", "worldmapbg5", "worldmapbg6", "dungeonbg1", "dungeonbg2", "dungeonbg3" } },
         };
 
         // One asset per file of the folder (sorted by name); for an art folder that is not shipped, one placeholder per known name.
@@ -128,8 +105,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         static string FindFile(string path)
         {
@@ -160,7 +135,9 @@ namespace UnityEngine
             prefab = new GameObject(leaf, false);
             prefab.m_asset = true;
             Type type = ComponentType(leaf);
-            if (type != null)
+            if (UnityPlayer.PrefabBuilders.TryGetValue(path, out Action<GameObject> build))
+                build(prefab);
+            else if (type != null)
                 prefab.AddComponent(type);
             s_prefabs[path] = prefab;
             return prefab;

@@ -16,12 +16,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -36,7 +30,5 @@ namespace UnityEngine.SceneManagement
             UnityPlayer.RequestScene(sceneName, op);
             return op;
         }
-
-        public static Scene GetActiveScene() { return new Scene { name = UnityPlayer.ActiveSceneName }; }
     }
 }

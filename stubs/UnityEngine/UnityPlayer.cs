@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             public MonoBehaviour mb;
             public string name;
-            public float due, repeat;
+            public float due;
         }
 
         #region public API
@@ -175,9 +175,9 @@ namespace UnityEngine
             s_coroutines.RemoveAll(co => co.m_done);
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
-            s_invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + time, repeat = repeat });
+            s_invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour mb, string name)
@@ -198,15 +198,9 @@ namespace UnityEngine
             {
                 if (!s_invokes.Contains(e))
                     continue;
+                s_invokes.Remove(e);
                 if (e.mb.m_destroyed)
-                {
-                    s_invokes.Remove(e);
                     continue;
-                }
-                if (e.repeat > 0f)
-                    e.due += e.repeat;
-                else
-                    s_invokes.Remove(e);
                 MethodInfo m = FindMessage(e.mb.GetType(), e.name, null);
                 if (m == null)
                     Debug.LogError("Trying to Invoke method: " + e.mb.GetType().Name + "." + e.name + " couldn't be called.");
@@ -258,7 +252,6 @@ namespace UnityEngine
                 if (!go.m_destroyed && go.transform.m_parent == null && !go.m_dontDestroy)
                     DestroyNow(go);
             ActiveSceneName = name;
-            Time.LevelLoaded();
             s_wireDepth++;
             try
             {
@@ -534,7 +527,7 @@ namespace UnityEngine
                         if (ft == typeof(string))
                             f.SetValue(c, "");
                         else if (ft.IsArray)
-                            f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                            f.SetValue(c, NewArray(c, f.Name, ft.GetElementType()));
                         else if (!ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                             f.SetValue(c, Activator.CreateInstance(ft));
                         continue;
@@ -550,6 +543,21 @@ namespace UnityEngine
                         f.SetValue(c, v);
                 }
             }
+        }
+
+        // Prefabs whose shape the game looks up by name (children found by path): the host builds them into the template.
+        public static readonly Dictionary<string, Action<GameObject>> PrefabBuilders = new Dictionary<string, Action<GameObject>>();
+
+        // An array of objects or components that a scene would fill gets ArrayLength children named field[i]; other arrays are empty.
+        public static int ArrayLength = 10;
+
+        static Array NewArray(Component owner, string name, Type et)
+        {
+            bool wired = et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && InstanceProperty(et) == null;
+            Array array = Array.CreateInstance(et, wired ? ArrayLength : 0);
+            for (int i = 0; i < array.Length; i++)
+                array.SetValue(NewChild(owner, name + "[" + i + "]", et), i);
+            return array;
         }
 
         static bool IsAsset(GameObject go) { return go.transform.root.gameObject.m_asset; }
@@ -594,6 +602,9 @@ namespace UnityEngine
                 return child;
             if (ft == typeof(Transform))
                 return child.transform;
+            // a sprite that a scene wires is a tappable one: its object holds the button the game reaches by GetComponent
+            if (ft.Name == "UISprite")
+                child.AddComponent(ft.Assembly.GetType("UIButton"));
             return child.AddComponent(ft);
         }
 

@@ -44,8 +44,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
         public WWW(string url) { Send(url, null); }
 
@@ -67,8 +65,6 @@ namespace UnityEngine
                 using (HttpResponseMessage response = s_client.Send(request))
                 {
                     bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                    foreach (var h in response.Headers)
-                        responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     int code = (int)response.StatusCode;
                     if (code < 200 || code >= 300)
                         error = code + " " + response.ReasonPhrase;

@@ -29,7 +29,10 @@ public class TimeManager : SingletonMono<TimeManager>, iWWWResult
         if (serverResult == eServerResult.OK && data is string)
         {
             DateTime serverTime = ((string)data).ToDateTime();
-            serverTimeOffsetSec = Math.Round((serverTime - DateTime.Now).TotalSeconds);
+            // 서버 시간은 초 단위까지이므로 기기 시간도 초 단위로 맞춰 비교한다.
+            DateTime localTime = DateTime.Now;
+            localTime = localTime.AddTicks(-(localTime.Ticks % TimeSpan.TicksPerSecond));
+            serverTimeOffsetSec = (serverTime - localTime).TotalSeconds;
             result = eRequestResult.Success;
         }
         else
