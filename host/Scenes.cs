@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -82,6 +82,16 @@ public static class Scenes
         buffs.buffItem = First(buffs.buffItem, 3);
         for (int i = 0; i < 3; i++) buffs.buffItem[i].buffMenuType = (eBuffMenuType)(i + 1);
 
+        // what each part of the game holds in the scene (host/Scenes.<Part>.cs)
+        BuildBattle(uiRoot);
+        BuildHeroes(uiRoot);
+        BuildItems(uiRoot);
+        BuildStore(uiRoot);
+        BuildQuests(uiRoot);
+        BuildPvP(uiRoot);
+        BuildWorldMap(uiRoot);
+        BuildSettings(uiRoot);
+
         // the menu screens, in eMainManu order
         MainMenu menu = new GameObject("MainMenu").AddComponent<MainMenu>();
         menu.menuContent = new GameObject[]
@@ -91,6 +101,15 @@ public static class Scenes
             ArtifactUI.Instance.gameObject, PvPUI.Instance.gameObject, StoreUI.Instance.gameObject,
         };
     }
+
+    static partial void BuildBattle(GameObject uiRoot);
+    static partial void BuildHeroes(GameObject uiRoot);
+    static partial void BuildItems(GameObject uiRoot);
+    static partial void BuildStore(GameObject uiRoot);
+    static partial void BuildQuests(GameObject uiRoot);
+    static partial void BuildPvP(GameObject uiRoot);
+    static partial void BuildWorldMap(GameObject uiRoot);
+    static partial void BuildSettings(GameObject uiRoot);
 
     // the first n of an inspector array that the scene holds n of
     static T[] First<T>(T[] array, int n) where T : Component
