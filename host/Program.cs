@@ -36,6 +36,7 @@ public static class Program
             PrintErrors();
             if (UnityPlayer.QuitRequested) { Console.WriteLine("the game quit"); break; }
         }
+        UnityPlayer.Quit();
         server?.Stop();
         return 0;
     }
@@ -104,8 +105,10 @@ public static class Program
     {
         Component c = Find(target, out string name);
         FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (f == null || !(f.GetValue(c) is UIInput field)) throw new Exception(c.GetType().Name + " has no UIInput " + name);
-        field.value = text;
+        object widget = f?.GetValue(c);
+        if (widget is UIProgressBar slider) slider.value = float.Parse(text, CultureInfo.InvariantCulture); // a slider dragged to that value
+        else if (widget is UIInput field) field.value = text;
+        else throw new Exception(c.GetType().Name + " has no UIInput " + name);
         UnityPlayer.RunFrames(1);
     }
 
@@ -140,6 +143,7 @@ public static class Program
             case UILabel label: if (label.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + label.text); break;
             case UnityEngine.UI.Text text: if (text.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + text.text); break;
             case tk2dTextMesh mesh: Console.WriteLine("  " + name + ": " + mesh.text); break;
+            case UIProgressBar bar: if (bar.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + bar.value.ToString("0.00", CultureInfo.InvariantCulture)); break;
             case UIButton button: if (button.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + (button.isEnabled ? "enabled" : "disabled")); break;
             case UISprite sprite:
                 if (sprite.gameObject.activeInHierarchy)

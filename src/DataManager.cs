@@ -63,9 +63,6 @@ public class DataManager : Singleton<DataManager>
 	private bool[] itemSortOption = new bool[6] { true, false, true, false, false, false };
 	private bool[] itemSellOption = new bool[7] { false, true, false, true, false, false, false };
 
-	private const float AUTO_SAVE_TIME = 60f;
-	private float sumTimeForSave = 0f;
-
 	#region Init / Update
 
 	public void Init()
@@ -74,7 +71,6 @@ public class DataManager : Singleton<DataManager>
 		userData = null;
 		userData = new UserData();
 		commonData = new CommonData();
-		sumTimeForSave = 0f;
 	}
 
 	public void Update()
@@ -83,13 +79,6 @@ public class DataManager : Singleton<DataManager>
 			return;
 
 		userData.Update();
-
-		sumTimeForSave += Time.deltaTime;
-		if (sumTimeForSave >= AUTO_SAVE_TIME)
-		{
-			sumTimeForSave = 0f;
-			ForceSaveData();
-		}
 	}
 
 	public void ForceSaveData()
@@ -97,7 +86,6 @@ public class DataManager : Singleton<DataManager>
 		if (userData == null)
 			return;
 
-		sumTimeForSave = 0f;
 		userData.SetLastSaveTime();
 		userData.SaveData();
 	}

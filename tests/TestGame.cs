@@ -33,6 +33,8 @@ public static class TestGame
     {
         UnityPlayer.Reset();
         foreach (var first in FirstStatics()) first.Key.SetValue(null, first.Value());
+        foreach (Type t in typeof(GameManager).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.Name.StartsWith("Singleton")))
+            t.BaseType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         DataManager.URL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
         Scenes.Register();
         UnityPlayer.LoadScene("Start");
@@ -63,6 +65,14 @@ public static class TestGame
         RunUntil(() => UnityPlayer.FindActive<StartManager>()?.touch.gameObject.activeSelf == true, 30);
         Run("click StartManager.OnClick_Start");
         RunUntil(() => GameManager.inited, 60);
+    }
+
+    // a new player's prologue: each line is tapped twice (the first ends its typing), until the stages begin
+    public static void PlayPrologue()
+    {
+        for (int i = 0; i < 20 && !Singleton<DataManager>.Instance.userData.IsFinishedShowPrologue(); i++)
+            Run("seconds 5\nclick Prologue.OnClick_Dialog\nclick Prologue.OnClick_Dialog");
+        RunUntil(() => Singleton<DataManager>.Instance.userData.IsFinishedShowPrologue(), 60);
     }
 
     public static void RunUntil(Func<bool> done, float seconds)

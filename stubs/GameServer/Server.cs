@@ -150,7 +150,73 @@ namespace GameServer
             return string.IsNullOrEmpty(text) ? new JObject() : JObject.Parse(text);
         }
 
-        static int Rating(JObject p, int pvpType) => (int?)UserSave(p)["myPvPInfo"]?["rating"]?[pvpType] ?? 0;
+        #region PvP
+        // a player's PvP record, kept by the server: the rating and the fights of each ePvPType (Normal..ExpertDaily), wins, losses
+        static JObject PvP(JObject p)
+        {
+            if (!(p["pvp"] is JObject pvp))
+                p["pvp"] = pvp = new JObject { ["rating"] = new JArray(0, 0, 0, 0, 0), ["fights"] = new JArray(0, 0, 0, 0, 0), ["win"] = 0, ["lose"] = 0 };
+            return pvp;
+        }
+
+        static int Rating(JObject p, int pvpType) => (int)PvP(p)["rating"][pvpType];
+
+        // points for an attack: +5 won, -3 lost (not below 0); the defender's rating stays; returns the change made
+        static int AddRating(JObject p, int pvpType, int points)
+        {
+            int rating = Math.Max(0, Rating(p, pvpType) + points);
+            int change = rating - Rating(p, pvpType);
+            PvP(p)["rating"][pvpType] = rating;
+            return change;
+        }
+
+        // the tier (eRankGrade: Bronze..Master) that a rating reaches
+        static readonly int[] gradeRating = { 0, 100, 200, 400, 700, 1000 };
+        static int Grade(int rating) => Array.FindLastIndex(gradeRating, r => rating >= r);
+
+        // the ranked players of a PvP type: those who fought in it (attacking or defending), best rating first
+        List<JObject> Ranked(int pvpType) => players.Values.Where(x => x["save"] is JObject && (int)PvP(x)["fights"][pvpType] > 0)
+            .OrderByDescending(x => Rating(x, pvpType)).ThenBy(x => (int)x["userNo"]).ToList();
+
+        // 9999: has not fought in that type
+        int Ranking(JObject p, int pvpType)
+        {
+            int index = Ranked(pvpType).IndexOf(p);
+            return index < 0 ? 9999 : index + 1;
+        }
+
+        // the game's MyPvPInfoClass
+        JObject MyPvPInfo(JObject p)
+        {
+            JArray ranking = new JArray(), grade = new JArray();
+            for (int type = 0; type < 5; type++)
+            {
+                ranking.Add(Ranking(p, type));
+                grade.Add(Grade(Rating(p, type)));
+            }
+            return new JObject { ["totalBattleWin"] = PvP(p)["win"], ["totalBattleLose"] = PvP(p)["lose"], ["rating"] = PvP(p)["rating"].DeepClone(), ["ranking"] = ranking, ["grade"] = grade };
+        }
+
+        // a player's saved data as others get it: with the server's PvP info and respect count
+        JObject Shown(JObject p)
+        {
+            JObject save = (JObject)p["save"].DeepClone();
+            JObject user = UserSave(p);
+            user["myPvPInfo"] = MyPvPInfo(p);
+            user["respectCount"] = ((JArray)p["respectLog"]).Count;
+            save["_userSaveData"] = user.ToString(Formatting.None);
+            return save;
+        }
+
+        // a battle log entry (BattleLogInfoClass) of one side of fight pvpNo; logType 0 attack, 1 defence; result 0 win, 1 lose
+        static JObject BattleLogEntry(int pvpNo, int logType, int pvpType, JObject opponent, int result, int points) => new JObject
+        {
+            ["pvpNo"] = pvpNo, ["logType"] = logType, ["pvpType"] = pvpType, ["opponentID"] = opponent["userID"], ["nickname"] = UserSave(opponent)["nickName"] ?? string.Empty,
+            ["portraitIndex"] = UserSave(opponent)["portraitIndex"] ?? 0, ["result"] = result, ["points"] = points, ["date"] = Now(),
+        };
+
+        static JArray Log(JObject p) => (JArray)p["battleLog"];
+        #endregion
 
         IEnumerable<JObject> Others(string userID) => players.Values.Where(x => (string)x["userID"] != userID && x["save"] != null && x["save"].Type != JTokenType.Null).OrderBy(x => (int)x["userNo"]);
 
@@ -217,73 +283,81 @@ namespace GameServer
                 case "GetUserInfo":
                     {
                         JObject p = Player(userID);
-                        return p?["save"] is JObject info ? Json(info) : string.Empty;
+                        return p?["save"] is JObject ? Json(Shown(p)) : string.Empty;
                     }
                 case "SetBlock":
                     if (me != null) { me["block"] = true; Keep(me); }
                     return "OK";
                 case "SearchPvP":
                     {
+                        // the nearest rating among the other saved players; the fight counts as lost until SendPvPWin says it was won
                         int type = (int)data["pvpType"];
-                        int rating = me != null ? Rating(me, type) : 0;
-                        JObject opponent = Others(userID).OrderBy(x => Math.Abs(Rating(x, type) - rating)).FirstOrDefault();
-                        if (opponent == null) return string.Empty;
-                        return Json(new JObject { ["pvpNo"] = opponent["userNo"], ["opponent"] = opponent["save"] });
+                        JObject opponent = me == null ? null : Others(userID).OrderBy(x => Math.Abs(Rating(x, type) - Rating(me, type))).FirstOrDefault();
+                        if (opponent == null) { status = 404; return string.Empty; }
+                        int pvpNo = 1 + players.Values.Sum(x => Log(x).Count(l => (int)l["logType"] == 0));
+                        JObject answer = new JObject { ["pvpNo"] = pvpNo, ["opponent"] = Shown(opponent) };
+                        Log(me).Add(BattleLogEntry(pvpNo, 0, type, opponent, 1, AddRating(me, type, -3)));
+                        Log(opponent).Add(BattleLogEntry(pvpNo, 1, type, me, 0, 0));
+                        PvP(me)["lose"] = (int)PvP(me)["lose"] + 1;
+                        PvP(me)["fights"][type] = (int)PvP(me)["fights"][type] + 1;
+                        PvP(opponent)["fights"][type] = (int)PvP(opponent)["fights"][type] + 1;
+                        Keep(me); Keep(opponent);
+                        return Json(answer);
                     }
                 case "SendPvPWin":
                     {
-                        JObject opponent = players.Values.FirstOrDefault(x => (int)x["userNo"] == (int)data["pvpNo"]);
-                        if (me == null || opponent == null) { status = 404; return string.Empty; }
-                        // the loser's log: a defence lost against me
-                        ((JArray)opponent["battleLog"]).Add(new JObject { ["pvpType"] = 0, ["opponentID"] = userID, ["nickname"] = UserSave(me)["nickName"], ["portraitIndex"] = UserSave(me)["portraitIndex"] ?? 0, ["result"] = 1, ["date"] = Now() });
-                        ((JArray)me["battleLog"]).Add(new JObject { ["pvpType"] = 0, ["opponentID"] = opponent["userID"], ["nickname"] = UserSave(opponent)["nickName"], ["portraitIndex"] = UserSave(opponent)["portraitIndex"] ?? 0, ["result"] = 0, ["date"] = Now() });
-                        Keep(opponent); Keep(me);
+                        JObject attack = me == null ? null : Log(me).OfType<JObject>().FirstOrDefault(l => (int)l["logType"] == 0 && (int)l["pvpNo"] == (int)data["pvpNo"] && (int)l["result"] == 1);
+                        if (attack == null) { status = 404; return string.Empty; }
+                        int type = (int)attack["pvpType"];
+                        attack["points"] = (int)attack["points"] + AddRating(me, type, 5 - (int)attack["points"]);
+                        attack["result"] = 0;
+                        PvP(me)["lose"] = (int)PvP(me)["lose"] - 1;
+                        PvP(me)["win"] = (int)PvP(me)["win"] + 1;
+                        JObject opponent = Player((string)attack["opponentID"]);
+                        JToken defence = opponent == null ? null : Log(opponent).FirstOrDefault(l => (int)l["logType"] == 1 && (int)l["pvpNo"] == (int)attack["pvpNo"]);
+                        if (defence != null) { defence["result"] = 1; Keep(opponent); }
+                        Keep(me);
                         return "OK";
                     }
                 case "RankingList":
                     {
                         int type = (int)data["pvpType"];
-                        List<JObject> list = players.Values.Where(x => x["save"] is JObject).OrderByDescending(x => Rating(x, type)).ThenBy(x => (int)x["userNo"]).ToList();
-                        JArray ranking = new JArray();
-                        JObject mine = null;
-                        for (int i = 0; i < list.Count; i++)
+                        // RankingInfoClass of each ranked player, and mine (9999: not ranked)
+                        Func<JObject, JObject> info = p => new JObject
                         {
-                            JObject save = UserSave(list[i]);
-                            JObject info = new JObject { ["userID"] = list[i]["userID"], ["pvpType"] = type, ["nickName"] = save["nickName"] ?? string.Empty, ["portraitIndex"] = save["portraitIndex"] ?? 0, ["ranking"] = i + 1, ["rating"] = Rating(list[i], type), ["rankGrade"] = save["badgeLevel"] ?? 0 };
-                            ranking.Add(info);
-                            if ((string)list[i]["userID"] == userID) mine = info;
-                        }
-                        return Json(new JObject { ["myRanking"] = mine, ["rankingList"] = ranking });
+                            ["userID"] = p["userID"], ["pvpType"] = type, ["nickName"] = UserSave(p)["nickName"] ?? string.Empty, ["portraitIndex"] = UserSave(p)["portraitIndex"] ?? 0,
+                            ["ranking"] = Ranking(p, type), ["rating"] = Rating(p, type), ["rankGrade"] = Grade(Rating(p, type)),
+                        };
+                        return Json(new JObject { ["myRanking"] = me?["save"] is JObject ? info(me) : null, ["rankingList"] = new JArray(Ranked(type).Select(info)) });
                     }
                 case "GetPvPInfo":
                     {
-                        string finish = DateTime.Now.Date.AddDays(7 - (int)DateTime.Now.DayOfWeek).ToString("yyyy-MM-dd HH:mm:ss");
-                        return Json(new JObject { ["seasonCount"] = new JArray(1, 1, 1, 1), ["seasonFinishDate"] = new JArray(finish, finish, finish, finish) });
+                        // Season: a week to Sunday midnight; the daily ones: to midnight
+                        string week = DateTime.Now.Date.AddDays(7 - (int)DateTime.Now.DayOfWeek).ToString("yyyy-MM-dd HH:mm:ss");
+                        string day = DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
+                        return Json(new JObject { ["seasonCount"] = new JArray(1, 1, 1, 1), ["seasonFinishDate"] = new JArray(week, day, day, day) });
                     }
                 case "GetMyPvPInfo":
-                    {
-                        JObject info = me != null ? UserSave(me)["myPvPInfo"] as JObject : null;
-                        info = info ?? new JObject { ["rating"] = new JArray(0, 0, 0, 0, 0), ["ranking"] = new JArray(0, 0, 0, 0, 0), ["grade"] = new JArray(0, 0, 0, 0, 0) };
-                        JArray ranking = new JArray();
-                        for (int type = 0; type < 5; type++)
-                            ranking.Add(me == null ? 0 : 1 + players.Values.Count(x => x != me && x["save"] is JObject && Rating(x, type) > Rating(me, type)));
-                        info["ranking"] = ranking;
-                        return Json(info);
-                    }
+                    return Json(me != null ? MyPvPInfo(me) : new JObject());
                 case "GetPvPRewardInfo":
                     {
+                        // each ranking type: six tiers (0 the best), jewels and honor points
                         JArray rankingList = new JArray();
                         for (int type = 0; type < 4; type++)
                         {
                             JArray items = new JArray();
                             for (int tier = 0; tier < 6; tier++)
-                                items.Add(new JObject { ["tier"] = tier, ["asset"] = new JArray(2, 5), ["amount"] = new JArray(100 * (6 - tier), 10 * (6 - tier)) });
+                                items.Add(new JObject { ["tier"] = tier, ["asset"] = new JArray(2, 3), ["amount"] = new JArray(100 * (6 - tier), 10 * (6 - tier)) });
                             rankingList.Add(new JObject { ["rewardItem"] = items });
                         }
                         return Json(new JObject { ["rankingList"] = rankingList });
                     }
                 case "BattleLogList":
-                    return Json(new JObject { ["battleLogList"] = me?["battleLog"] ?? new JArray() });
+                    {
+                        // the attack (logType 0) or defence (1) log, newest first
+                        int logType = (int?)data["logType"] ?? 0;
+                        return Json(new JObject { ["battleLogList"] = new JArray(me == null ? new JToken[0] : Log(me).Where(l => (int)l["logType"] == logType).Reverse().ToArray()) });
+                    }
                 case "VertifyBilling":
                     // billing is never verified here: every purchase is refused
                     status = 403;
@@ -360,7 +434,7 @@ namespace GameServer
                 case "RequestSeasonBestUser":
                 case "RequestStageProgress":
                     {
-                        JObject best = mode == "RequestSeasonBestUser" ? (me ?? Others(userID).FirstOrDefault())
+                        JObject best = mode == "RequestSeasonBestUser" ? Ranked(1).FirstOrDefault()
                             : Others(userID).Where(x => (int)(UserSave(x)["currentStageLevel"] ?? 1) >= (int)(data["stage"] ?? 0)).FirstOrDefault();
                         if (best == null) return string.Empty;
                         JObject save = UserSave(best);

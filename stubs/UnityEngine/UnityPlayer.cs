@@ -93,6 +93,14 @@ namespace UnityEngine
             Input.s_mouseWanted = pressed;
         }
 
+        // The player closes: every live script gets OnApplicationQuit, as Unity sends before it stops.
+        public static void Quit()
+        {
+            foreach (Component c in s_components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_destroyed)
+                    CallMessage(mb, "OnApplicationQuit");
+        }
+
         public static void Reset()
         {
             foreach (GameObject go in s_objects.ToArray())

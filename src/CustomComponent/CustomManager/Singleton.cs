@@ -5,12 +5,6 @@ public class Singleton<T> where T : class, new()
 {
     private static T instance = null;
 
-    static Singleton()
-    {
-        // 플레이어를 초기화하면(테스트 시작 등) 새로 만든다.
-        UnityPlayer.OnReset += () => { instance = null; };
-    }
-
     public static T Instance
     {
         get

@@ -6,11 +6,6 @@ public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
 {
     private static T instance = null;
 
-    static SingletonMono()
-    {
-        UnityPlayer.OnReset += () => { instance = null; };
-    }
-
     public static T Instance
     {
         get

@@ -6,11 +6,6 @@ public class SingletonMono_Destroyable<T> : MonoBehaviour where T : MonoBehaviou
 {
     private static T instance = null;
 
-    static SingletonMono_Destroyable()
-    {
-        UnityPlayer.OnReset += () => { instance = null; };
-    }
-
     public static T Instance
     {
         get

@@ -163,8 +163,15 @@ namespace Server20
         ExpertDaily,
     }
 
+    // a PvP tier, by rating (the server sets it: MyPvPInfoClass.grade, RankingInfoClass.rankGrade); icon rank_<value>
     public enum eRankGrade
     {
+        Bronze = 0,
+        Silver,
+        Gold,
+        Platinum,
+        Diamond,
+        Master,
     }
 
     public enum eRealStoreItemID
@@ -268,6 +275,7 @@ namespace Server20
         RetryConnectToServer,
         NeedToReLogin,
         GameQuit,
+        NeedToUpdate,
     }
 
     // order: Position and UnitManager cast index + 1

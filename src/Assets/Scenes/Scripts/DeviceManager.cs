@@ -16,11 +16,6 @@ public class DeviceManager : SingletonMono_Destroyable<DeviceManager>
     bool touching = false;
     Vector3 touchStartPos;
 
-    static DeviceManager()
-    {
-        UnityPlayer.OnReset += () => { wipeEvent = null; };
-    }
-
     public void Init()
     {
         touching = false;

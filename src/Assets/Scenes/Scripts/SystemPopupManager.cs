@@ -17,11 +17,6 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
     int checkConnectCount = 0;
     bool finishCheck = false;
 
-    static SystemPopupManager()
-    {
-        UnityPlayer.OnReset += () => { isShow = false; };
-    }
-
     #region Init
     // 서버 연결을 확인한다. 확인이 끝나면 IsFinishCheck() 가 true.
     public void Init()
@@ -60,6 +55,15 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
 
     public void OnResult(eServerAPIType apiType, eServerResult result, object data)
     {
+        // 새 버전 설치 주소를 열고 종료한다.
+        if (apiType == eServerAPIType.GetNewAppURL)
+        {
+            if (result == eServerResult.OK)
+                Application.OpenURL((string)data);
+            Application.Quit();
+            return;
+        }
+
         if (apiType != eServerAPIType.CheckConnect)
             return;
 
@@ -70,6 +74,17 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
         }
 
         CheckConnectClass checkConnect = data as CheckConnectClass;
+        // 서버 버전보다 낮으면 업데이트해야 한다: 확인을 끝내지 않는다.
+        if (checkConnect != null && checkConnect.serverVersion != null)
+        {
+            eVersionCompareResultType compare = Global.CLIENT_VERSION.CompareVersion(checkConnect.serverVersion);
+            if (compare == eVersionCompareResultType.HaveToDownload || compare == eVersionCompareResultType.Change)
+            {
+                Show(eSystemPopupType.NeedToUpdate);
+                return;
+            }
+        }
+
         // 서버가 보낸 공지 팝업
         if (checkConnect != null && checkConnect.systemPopupID != 0)
         {
@@ -128,6 +143,8 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
                 return Locale.Text("서버에 연결할 수 없습니다.\r\n게임을 종료합니다.");
             case eSystemPopupType.NeedToReLogin:
                 return Locale.Text("계정이 변경되었습니다.\r\n게임을 다시 실행해 주세요.");
+            case eSystemPopupType.NeedToUpdate:
+                return Locale.Text("새 버전이 나왔습니다.\r\n업데이트 후 이용해 주세요.");
             default:
                 return string.Empty;
         }
@@ -152,6 +169,10 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
             case eSystemPopupType.ErrorConnectToServer:
             case eSystemPopupType.NeedToReLogin:
                 Application.Quit();
+                break;
+
+            case eSystemPopupType.NeedToUpdate:
+                SingletonMono<WWWManager>.Instance.CallServerAPI(this, eServerAPIType.GetNewAppURL);
                 break;
 
             case eSystemPopupType.RetryConnectToServer:

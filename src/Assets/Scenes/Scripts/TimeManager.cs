@@ -9,11 +9,6 @@ public class TimeManager : SingletonMono<TimeManager>, iWWWResult
 
     public eRequestResult result = eRequestResult.None;
 
-    static TimeManager()
-    {
-        UnityPlayer.OnReset += () => { serverTimeOffsetSec = 0; };
-    }
-
     #region Ping
     public void DoPing()
     {

@@ -8,6 +8,7 @@ public class Setting : MonoBehaviour, iMessageBox
     public UILabel userID;
 
     public UILabel userInfoLabel;
+    public UILabel nicknameLabel;
     public UILabel gameLabel;
     public UILabel soundLabel;
     public UILabel performanceLabel;
@@ -27,6 +28,7 @@ public class Setting : MonoBehaviour, iMessageBox
         userID.text = string.Format("ID: {0}", Singleton<DataManager>.Instance.GetUserID());
 
         userInfoLabel.text = Locale.Text("유저 정보");
+        nicknameLabel.text = Locale.Text("닉네임");
         gameLabel.text = Locale.Text("게임 설정");
         soundLabel.text = Locale.Text("사운드 설정");
         performanceLabel.text = Locale.Text("게임 성능");
@@ -46,9 +48,27 @@ public class Setting : MonoBehaviour, iMessageBox
 
     #region button click
 
+    // 닉네임이 없으면 닉네임과 아이콘을 함께 정하고, 있으면 아이콘만 바꾼다.
     public void OnClick_UserInfo()
     {
-        ShowSetting(eMessageBoxType.SettingUserInfo);
+        if (HasNickname())
+            ShowSetting(eMessageBoxType.SettingUserIcon);
+        else
+            ShowSetting(eMessageBoxType.SettingUserInfo);
+    }
+
+    // 처음 정하는 닉네임은 무료, 이미 있는 닉네임을 바꾸려면 보석이 든다.
+    public void OnClick_Nickname()
+    {
+        if (HasNickname())
+            ShowSetting(eMessageBoxType.SettingNicknamePay);
+        else
+            ShowSetting(eMessageBoxType.SettingNickname);
+    }
+
+    private bool HasNickname()
+    {
+        return Singleton<DataManager>.Instance.userData.GetNickName() != string.Empty;
     }
 
     public void OnClick_Game()

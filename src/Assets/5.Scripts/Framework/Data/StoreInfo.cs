@@ -307,10 +307,11 @@ public class StoreInfo : StoreInfoClass
 
 		UserData userData = Singleton<DataManager>.Instance.userData;
 
+		// 게임 속도 2배 버프 (버프 아이콘도 켠다)
 		if (storeItemID == eStoreItemID.PaidSpeed2X)
-			userData.userSaveData.AddSpeedTime(3600);
+			SingletonMono_Destroyable<BuffManager>.Instance.AddBuff(eBuffMenuType.Speed, 3600);
 		else if (storeItemID == eStoreItemID.BeginnerPackage)
-			userData.userSaveData.AddSpeedTime(1800);
+			SingletonMono_Destroyable<BuffManager>.Instance.AddBuff(eBuffMenuType.Speed, 1800);
 
 		MailInfo mail = null;
 		for (int i = 0; i < rewardList.Count; i++)
