@@ -98,6 +98,7 @@ public static class Program
     {
         if (type.IsEnum) return Enum.Parse(type, text);
         if (type == typeof(string)) return text;
+        if (type == typeof(GameObject)) return GameObject.Find(text); // the tapped object, by its path (NGUI hands it to the handler)
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 

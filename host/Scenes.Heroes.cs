@@ -28,12 +28,18 @@ public static partial class Scenes
         UnityEngine.Object.Destroy(position.teamUI.gameObject);
         position.teamUI = team;
         position.positionItem = First(position.positionItem, 9);
+        foreach (PositionItem item in position.positionItem)
+        {
+            item.activeBorder.gameObject.SetActive(false);   // it blinks only while a hero is being placed
+            item.jobIcon.transform.SetParent(item.jobContainer.transform);
+        }
         TeamManagementHeroList.Instance.transform.SetParent(team.main.transform);
 
         // the popups
         Transform messageBox = uiRoot.transform.Find("MessageBox");
 
-        // the hero list: eight base stats, four armour icons (fabric, leather, chain, plate); the list is the one in its box
+        // the hero list: eight base stats, four armour icons (fabric, leather, chain, plate); AllHeroList.Instance is the one in
+        // its box, found while the box is shown (a hidden one is not found, and a new empty list would stand in)
         GameObject allHeroBox = messageBox.Find("AllHeroList").gameObject;
         AllHeroList allHeroList = allHeroBox.GetComponent<AllHeroList>();
         allHeroList.statType = First(allHeroList.statType, 8);
@@ -80,6 +86,8 @@ public static partial class Scenes
             item.amount = First(item.amount, 3);
             item.buttonLabel = First(item.buttonLabel, 3);
         };
+        // a grade's star
+        UnityPlayer.PrefabBuilders["Prefabs/UI/StarItem"] = go => go.AddComponent<UISprite>();
         UnityPlayer.PrefabBuilders["Prefabs/UI/HeroShopItem"] = go =>
         {
             HeroShopItem item = go.AddComponent<HeroShopItem>();
@@ -87,6 +95,7 @@ public static partial class Scenes
         };
     }
 
+    // the first n of an inspector array of objects that the scene holds n of
     static GameObject[] FirstObjects(GameObject[] array, int n)
     {
         for (int i = n; i < array.Length; i++) UnityEngine.Object.Destroy(array[i]);

@@ -50,10 +50,11 @@ public static partial class Scenes
     static void OptionButtons(OptionItem item, int count)
     {
         item.optionButton = First(item.optionButton, count);
+        item.slider.gameObject.SetActive(false);
     }
 
     static void OptionSlider(OptionItem item)
     {
-        OptionButtons(item, 0);
+        item.optionButton = First(item.optionButton, 0);
     }
 }

@@ -60,13 +60,13 @@ public static partial class Scenes
         Child(map.baseCampContainer, "camp0").transform.position = new Vector3(80, 40, 0);
         Child(map.baseCampContainer, "camp1").transform.position = new Vector3(600, 560, 0);
 
-        // a world-map battle's places: three teams of nine positions, and the enemies' spots
+        // a world-map battle's places: four teams of nine positions (three friends, then the player), and the enemies' three spots
         UnitManager units = UnitManager.Instance;
-        for (int group = 0; group < 3; group++)
+        for (int group = 0; group < 4; group++)
         {
             GameObject ally = Child(units.worldMapPositionAlly, "group" + group);
             for (int i = 0; i < 9; i++) Child(ally, "position" + i).transform.localPosition = new Vector3(-1 - i / 3, 0.8f * (1 - i % 3), 0);
-            Child(Child(units.worldMapPositionEnemy, "group" + group), "position0");
+            if (group < 3) Child(Child(units.worldMapPositionEnemy, "group" + group), "position0");
         }
 
         // the prologue's typing effect is on its text
@@ -96,7 +96,7 @@ public static partial class Scenes
         MainMenu menu = new GameObject("MainMenu").AddComponent<MainMenu>();
         menu.menuContent = new GameObject[]
         {
-            Child(uiRoot, "WorldMapUI").AddComponent<WorldMapUI>().gameObject,
+            WorldMap.Instance.worldMapUI.gameObject,
             HeroUI.Instance.gameObject, QuestUI.Instance.gameObject, InventoryUI.Instance.gameObject,
             ArtifactUI.Instance.gameObject, PvPUI.Instance.gameObject, StoreUI.Instance.gameObject,
         };

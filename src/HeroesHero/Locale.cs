@@ -268,7 +268,7 @@ public class Locale : Singleton<Locale>
 				string text2 = array[(int)this.GetCurrentSupportLanguage()].Replace("/r/n", Environment.NewLine);
 				if (text2 == string.Empty)
 				{
-					return text;
+					return text.Replace("/r/n", Environment.NewLine);
 				}
 				return text2;
 			}

@@ -61,6 +61,17 @@ namespace GameServer
             listener.Close();
         }
 
+        // an event (EventInfoClass: another player's feat) for a player to get from GetEventList
+        public void AddEvent(string userID, JObject e)
+        {
+            lock (gate)
+            {
+                JObject p = Player(userID) ?? NewPlayer(userID);
+                ((JArray)p["events"]).Add(e);
+                Keep(p);
+            }
+        }
+
         #region encoding
         // the same as the game's Util.ToZip / ToUnZip: UTF-8, raw deflate, Base64
         public static string Zip(string text)
@@ -270,6 +281,7 @@ namespace GameServer
                 case "LoadUserData":
                     if (me == null) me = NewPlayer(userID);
                     if (!string.IsNullOrEmpty((string)data["userGID"])) me["userGID"] = data["userGID"];
+                    if (me["moved"] is JObject movedHere) { me["save"] = movedHere; me.Remove("moved"); } // ChangeDevice: the device takes it at its next start
                     Keep(me);
                     return Json(me["save"] is JObject saved ? saved : NewSaveData());
                 case "SaveUserData":
@@ -399,10 +411,14 @@ namespace GameServer
                     }
                 case "ChangeDevice":
                     {
-                        // the player's data moves to the account of changeID
+                        // the data of the account changeID moves to this device's account (keeping its own userID in it); the device
+                        // saves once more as it quits, so the moved data becomes its save when it loads at its next start
                         JObject from = Player((string)data["changeID"]);
-                        if (me == null || from == null) { status = 404; return string.Empty; }
-                        me["save"] = from["save"]?.DeepClone();
+                        if (me == null || !(from?["save"] is JObject moved)) { status = 404; return string.Empty; }
+                        JObject userSave = UserSave(from);
+                        userSave["userID"] = userID;
+                        me["moved"] = moved.DeepClone();
+                        me["moved"]["_userSaveData"] = userSave.ToString(Formatting.None);
                         Keep(me);
                         return "OK";
                     }
@@ -446,15 +462,23 @@ namespace GameServer
                         foreach (JToken no in (JArray)data["userNoList"] ?? new JArray())
                         {
                             JObject p = players.Values.FirstOrDefault(x => (int)x["userNo"] == (int)no);
-                            if (p?["save"] is JObject) list.Add(ArmyUser(p));
+                            if (p?["save"] is JObject) list.Add(p["save"]);
                         }
-                        return Json(new JObject { ["friendList"] = list });
+                        return Json(new JObject { ["userSaveDataList"] = list });
                     }
                 case "RequestCoupon":
                     {
-                        // known code: result 0 (the reward's couponType); unknown: result 1
+                        // eCouponResult: known code 0 (Ok, with the reward's couponType); unknown 1 (NotValid); used already by this player 2 (Used)
                         string code = (string)data["couponNo"] ?? string.Empty;
                         bool known = coupons.TryGetValue(code, out int type);
+                        if (known && me != null)
+                        {
+                            JArray used = me["coupons"] as JArray ?? new JArray();
+                            if (used.Any(c => (string)c == code)) return Json(new JObject { ["result"] = 2, ["couponType"] = 0 });
+                            used.Add(code);
+                            me["coupons"] = used;
+                            Keep(me);
+                        }
                         return Json(new JObject { ["result"] = known ? 0 : 1, ["couponType"] = known ? type : 0 });
                     }
             }

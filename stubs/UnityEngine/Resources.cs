@@ -73,10 +73,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // Art folders that are not shipped, by the names the game picks from them (GameManager: BG sprites "bg1".."bg7", "worldmapbg1".."6", "dungeonbg1".."3").
+        // Art folders that are not shipped, by the names the game picks from them (GameManager: BG sprites "bg1".."bg7", "pvpbg1", "worldmapbg1".."6", "dungeonbg1".."3").
         static readonly Dictionary<string, string[]> s_artFolders = new Dictionary<string, string[]>
         {
-            { "BG", new[] { "bg1", "bg2", "bg3", "bg4", "bg5", "bg6", "bg7", "worldmapbg1", "worldmapbg2", "worldmapbg3", "worldmapbg4", "worldmapbg5", "worldmapbg6", "dungeonbg1", "dungeonbg2", "dungeonbg3" } },
+            { "BG", new[] { "bg1", "bg2", "bg3", "bg4", "bg5", "bg6", "bg7", "pvpbg1", "worldmapbg1", "worldmapbg2", "worldmapbg3", "worldmapbg4", "worldmapbg5", "worldmapbg6", "dungeonbg1", "dungeonbg2", "dungeonbg3" } },
         };
 
         // One asset per file of the folder (sorted by name); for an art folder that is not shipped, one placeholder per known name.

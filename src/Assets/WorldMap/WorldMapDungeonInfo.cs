@@ -35,9 +35,9 @@ public class WorldMapDungeonInfo : WorldMapDungeonInfoClass
     this.level = level;
     this.representationUnit = bossList[(level - 1) % bossList.Length];
 
-    // 대표 몬스터와 부하들
+    // 대표 몬스터와 부하들 (월드맵 전투의 적 자리는 3개)
     unitList.Add(representationUnit);
-    int minionCount = Mathf.Clamp(1 + level / 3, 1, 4);
+    int minionCount = Mathf.Clamp(1 + level / 7, 1, 2);
     for (int i = 0; i < minionCount; ++i)
     {
       unitList.Add(bossList[(level - 1 + bossList.Length - 1 - i) % bossList.Length]);

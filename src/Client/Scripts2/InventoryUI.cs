@@ -97,6 +97,7 @@ public class InventoryUI : SingletonMono_Destroyable<InventoryUI>, iMenu, iMessa
         if (!IsShow())
             return;
 
+        UpdateItemCount();
         SingletonMono_Destroyable<CharacterInventoryUI>.Instance.BattleUpdate();
     }
 
@@ -161,6 +162,7 @@ public class InventoryUI : SingletonMono_Destroyable<InventoryUI>, iMenu, iMessa
         }
 
         newEquipIcon.SetActive(exist);
+        UpdateItemCount();
     }
 
     public void CheckExpandButton()

@@ -453,14 +453,15 @@ public static class Util
     {
         switch (job)
         {
+            // UserCharacterInfo.CanEquipmentItem 의 방어구 규칙
             case eUnitJob.Mage:
             case eUnitJob.DarkMage:
             case eUnitJob.Healer:
-            case eUnitJob.Buffer:
                 return eArmorType.Fabric;
-            case eUnitJob.Assassin:
             case eUnitJob.Range:
+            case eUnitJob.Buffer:
                 return eArmorType.Leather;
+            case eUnitJob.Assassin:
             case eUnitJob.WarriorDelaer:
                 return eArmorType.Chain;
             default:

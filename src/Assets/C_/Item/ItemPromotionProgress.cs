@@ -31,7 +31,7 @@ public class ItemPromotionProgress : MonoBehaviour
         StartCoroutine(coUpdateProgress());
     }
 
-    // 다음 등급 아이템: 룬은 upperItemID 의 아이템, 나머지는 같은 아이템의 한 단계 위 품질.
+    // 다음 등급 아이템: 룬은 upperItemID 의 아이템, 나머지는 같은 아이템. 둘 다 한 단계 위 품질.
     public static ItemInfo GetUpperItem(ItemInfo itemInfo)
     {
         ItemInfo upper;
@@ -43,8 +43,9 @@ public class ItemPromotionProgress : MonoBehaviour
         else
         {
             upper = itemInfo.ShallowCopy(false);
-            upper.itemQuality = itemInfo.itemQuality + 1;
         }
+
+        upper.itemQuality = itemInfo.itemQuality + 1;
 
         upper.reinforceLevel = 0;
         upper.count = 1;

@@ -595,6 +595,7 @@ public class GameManager : SingletonMono_Destroyable<GameManager>, iFadeInOut, i
         }
 
         SingletonMono_Destroyable<UnitManager>.Instance.DestroyAll();
+        SingletonMono_Destroyable<DPSManager>.Instance.DoReset();
         SingletonMono_Destroyable<HeroUI>.Instance.skillUI.ResetUI();
 
         Singleton<DataManager>.Instance.userData.SetFinishedShowPrologue();
