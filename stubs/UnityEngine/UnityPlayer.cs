@@ -20,7 +20,6 @@ namespace UnityEngine
         public static List<Exception> Errors = new List<Exception>();
         public static string ActiveSceneName;
         public static SystemLanguage? SystemLanguage;
-        public static event Action OnReset;
 
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static string s_pendingScene;
@@ -128,7 +127,6 @@ namespace UnityEngine
             LastOpenedURL = null;
             Log.Clear();
             Errors.Clear();
-            OnReset?.Invoke();
         }
         #endregion
 
