@@ -8,7 +8,13 @@ public static partial class Scenes
 {
     public static void Register()
     {
-        UnityPlayer.RegisterScene("Start", () => new GameObject("StartManager").AddComponent<StartManager>());
+        UnityPlayer.RegisterScene("Start", () =>
+        {
+            // the touch prompt shows once loading is over
+            StartManager start = new GameObject("StartManager").AddComponent<StartManager>();
+            start.touch.text = "Touch to Start";
+            start.touch.gameObject.SetActive(false);
+        });
         UnityPlayer.RegisterScene("Bridge", () => new GameObject("BridgeSceneManager").AddComponent<BridgeSceneManager>());
         UnityPlayer.RegisterScene("Game", BuildGame);
         UnityPlayer.PrefabBuilders["Prefabs/Unit/Unit"] = BuildUnit;

@@ -22,6 +22,9 @@ public class SaveTests
         long gold = Player.GetAssetAmount(eAssetType.Gold);
         int stage = Player.GetClearedMaxStageLevel();
         Assert.True(gold > 0);
+        // signed in to the one local player, and each new best stage went to the stage leaderboard
+        Assert.Equal(GooglePlayGames.PlayGamesPlatform.LOCAL_PLAYER_ID, Singleton<GPGSManager>.Instance.GetID());
+        Assert.Equal(Player.GetClearedRealMaxStageLevel(), GooglePlayGames.PlayGamesPlatform.ReportedScores["LEADERBOARD_ID_STAGE_LEVEL"]);
         UnityPlayer.Quit();
 
         TestGame.StartGame();

@@ -8,7 +8,9 @@ public class StartSceneTests
     {
         TestGame.NewWorld();
         TestGame.Launch();
+        Assert.DoesNotContain("touch:", TestGame.Run("show StartManager"));
         string shown = TestGame.Run("seconds 10\nshow StartManager");
+        Assert.Contains("touch: Touch to Start", shown);
         Assert.True(shown.Contains("progressPercentage: 100%"), shown + string.Join("\n", UnityPlayer.Errors));
         Assert.True(UnityPlayer.FindActive<StartManager>().touch.gameObject.activeSelf);
 
