@@ -299,7 +299,7 @@ public class QuestTests : IClassFixture<QuestGame>
 
     #region mail
     [Fact]
-    public void Mail_TakesOneMailsAssets_AndAnEmptyBoxSaysSo()
+    public void Mail_TakesOneMailsAssets_GetAllTakesEvery_AndAnEmptyBoxSaysSo()
     {
         CloseBoxes();
         foreach (MailInfo m in User.GetMailList()) User.DeleteMail(m);
@@ -337,6 +337,20 @@ public class QuestTests : IClassFixture<QuestGame>
         Assert.Empty(User.GetMailList());
         Assert.Null(Active<MailBoxItem>());
         Assert.True(box.info.gameObject.activeSelf);
+        CloseBoxes();
+
+        // get all takes every mail's assets
+        for (int i = 1; i <= 2; i++)
+        {
+            MailInfo gift = new MailInfo { title = "선물" + i };
+            gift.assetList.Add(new AssetInfoClass { assetType = eAssetType.Jewel, amount = 10 * i });
+            User.AddMail(gift);
+        }
+        jewels = Asset(eAssetType.Jewel);
+        TestGame.Run("click UIManager.OnClick_Mail\nseconds 0.5\nclick MailBox.OnClick_GetAll");
+        Assert.Equal(jewels + 30, Asset(eAssetType.Jewel));
+        Assert.Empty(User.GetMailList());
+        Assert.False(box.buttonGetAll.isEnabled);
         CloseBoxes();
     }
     #endregion

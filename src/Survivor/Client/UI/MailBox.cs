@@ -83,6 +83,8 @@ public class MailBox : MonoBehaviour, iWWWResult
     public void OnClick_GetAll()
     {
         SoundManager.PlayButtonClick();
+        foreach (MailBoxItem mailItem in grid.GetComponentsInChildren<MailBoxItem>())
+            mailItem.OnClick_Get();
         UpdateInfo();
     }
 
