@@ -18,6 +18,16 @@ public static partial class Scenes
         UnityPlayer.RegisterScene("Bridge", () => new GameObject("BridgeSceneManager").AddComponent<BridgeSceneManager>());
         UnityPlayer.RegisterScene("Game", BuildGame);
         UnityPlayer.PrefabBuilders["Prefabs/Unit/Unit"] = BuildUnit;
+        // the bullet prefab: its sprite, animator and trail (its first child); each effect prefab is a bullet too
+        UnityPlayer.PrefabBuilders["Prefabs/Bullet/Bullet"] = go =>
+        {
+            Child(go, "Trail");
+            go.AddComponent<tk2dSprite>();
+            go.AddComponent<tk2dSpriteAnimator>();
+            go.AddComponent<Bullet>();
+        };
+        foreach (string effect in Enum.GetNames(typeof(eEffectType)))
+            UnityPlayer.PrefabBuilders["Prefabs/Effect/" + effect] = go => go.AddComponent<Bullet>();
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -8,10 +8,6 @@ public class DungeonInfo : DungeonInfoClass
 	[JsonIgnore]
 	public eDungeonType dungeonType;
 
-	public DungeonInfo()
-	{
-	}
-
 	public DungeonInfo(eDungeonType dungeonType)
 	{
 		this.dungeonType = dungeonType;

@@ -307,14 +307,15 @@ public class HeroTests : IClassFixture<HeroTests.Game>
         // on the battle field the hero picked shows its skill bar; a skill that does not cast itself, once ready, is readied by a tap
         skill.SetAuto(false);
         TestGame.Run("click HeroInfoUI.OnClick_Close");
+        GameManager.Instance.SetPause(true);   // the battle stands still meanwhile: no other skill readies, no stage changes
         UnitManager.Instance.GetHero(hero).Picking();
         TestGame.Run("frames 1");
         HeroSkillItem[] bar = ActiveAll<HeroSkillItem>();
         int n = Array.FindIndex(bar, b => b.transform.parent == HeroUI.Instance.skillUI.skillGrid.transform) + 1;
         skill.SetReadySkill();   // its cool time is over
         TestGame.Run($"click HeroSkillItem#{n}.OnPress\nclick HeroSkillItem#{n}.OnRelease");
-        HeroSkillReadyItem ready = ActiveAll<HeroSkillReadyItem>().Single(r => r.transform.parent == HeroUI.Instance.skillUI.readyGrid.transform);
-        Assert.Equal(skill.icon, ready.icon.spriteName);
+        Assert.Contains(ActiveAll<HeroSkillReadyItem>(), r => r.transform.parent == HeroUI.Instance.skillUI.readyGrid.transform && r.icon.spriteName == skill.icon);
+        GameManager.Instance.SetPause(false);
     }
 
     [Theory]

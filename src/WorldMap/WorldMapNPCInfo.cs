@@ -12,10 +12,6 @@ public class WorldMapNPCInfo : WorldMapNPCInfoClass
 	[JsonIgnore]
 	public Vector3 pos = Vector3.zero;
 
-	public WorldMapNPCInfo()
-	{
-	}
-
 	public WorldMapNPCInfo(int spotIndex, eNPCSpotID spotID, eNPCID allocatedNPC, ePosDirection direction)
 	{
 		this.spotIndex = spotIndex;

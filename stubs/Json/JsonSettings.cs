@@ -15,8 +15,6 @@ namespace JsonFx.Json
         {
             ContractResolver = new JsonFxContractResolver(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
-            MissingMemberHandling = MissingMemberHandling.Ignore,
-            NullValueHandling = NullValueHandling.Include,
             DateParseHandling = DateParseHandling.None,
             Converters = { new ObscuredConverter() },
         };

@@ -5,7 +5,7 @@ using UnityEngine;
 public class SpringPanel : MonoBehaviour
 {
     public Vector3 target = Vector3.zero;
-    public float strength = 10f;
+    private const float strength = 10f;
 
     private void Update()
     {

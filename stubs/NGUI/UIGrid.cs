@@ -1,17 +1,9 @@
-// Stand-in for NGUI's UIGrid: Reposition places the active children in cells of cellWidth x cellHeight, in child order.
+// Stand-in for NGUI's UIGrid: Reposition places the active children in a row, cellWidth apart, in child order (cellHeight is held).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
 
@@ -34,19 +26,9 @@ public class UIGrid : MonoBehaviour
 
         for (int i = 0; i < list.Count; i++)
         {
-            int line = maxPerLine > 0 ? i / maxPerLine : 0;
-            int place = maxPerLine > 0 ? i % maxPerLine : i;
             Vector3 pos = list[i].localPosition;
-            if (arrangement == Arrangement.Horizontal)
-            {
-                pos.x = place * cellWidth;
-                pos.y = -line * cellHeight;
-            }
-            else
-            {
-                pos.x = line * cellWidth;
-                pos.y = -place * cellHeight;
-            }
+            pos.x = i * cellWidth;
+            pos.y = 0f;
             list[i].localPosition = pos;
         }
     }

@@ -1,9 +1,7 @@
 // Stand-in for Anti-Cheat Toolkit's ObscuredLong (CodeStage.AntiCheat.ObscuredTypes): a long kept XOR-ed with a per-instance key.
-using System;
-
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public struct ObscuredLong : IEquatable<ObscuredLong>, IComparable<ObscuredLong>
+    public struct ObscuredLong
     {
         private static int nextKey = 0x5A3C1E7;
 
@@ -17,7 +15,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             hiddenValue = value ^ currentCryptoKey;
         }
 
-        public long GetDecrypted()
+        private long GetDecrypted()
         {
             return hiddenValue ^ currentCryptoKey;
         }
@@ -25,18 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
         public static implicit operator long(ObscuredLong value) { return value.GetDecrypted(); }
 
-        public static ObscuredLong operator ++(ObscuredLong value) { return new ObscuredLong(value.GetDecrypted() + 1); }
-        public static ObscuredLong operator --(ObscuredLong value) { return new ObscuredLong(value.GetDecrypted() - 1); }
-
-        public static bool operator ==(ObscuredLong a, ObscuredLong b) { return a.GetDecrypted() == b.GetDecrypted(); }
-        public static bool operator !=(ObscuredLong a, ObscuredLong b) { return a.GetDecrypted() != b.GetDecrypted(); }
-
-        public bool Equals(ObscuredLong other) { return GetDecrypted() == other.GetDecrypted(); }
-        public override bool Equals(object obj) { return obj is ObscuredLong && Equals((ObscuredLong)obj); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
-        public int CompareTo(ObscuredLong other) { return GetDecrypted().CompareTo(other.GetDecrypted()); }
-
         public override string ToString() { return GetDecrypted().ToString(); }
-        public string ToString(string format) { return GetDecrypted().ToString(format); }
     }
 }

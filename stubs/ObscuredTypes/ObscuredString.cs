@@ -1,9 +1,7 @@
 // Stand-in for Anti-Cheat Toolkit's ObscuredString (CodeStage.AntiCheat.ObscuredTypes): a string kept XOR-ed with a per-instance key.
-using System;
-
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public sealed class ObscuredString : IEquatable<ObscuredString>
+    public sealed class ObscuredString
     {
         private static int nextKey = 0x2B7E151;
 
@@ -26,25 +24,13 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return chars;
         }
 
-        public string GetDecrypted()
+        private string GetDecrypted()
         {
             return new string(Crypt((char[])hiddenValue.Clone(), currentCryptoKey));
         }
 
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value == null ? null : value.GetDecrypted(); }
-
-        public static bool operator ==(ObscuredString a, ObscuredString b)
-        {
-            if (ReferenceEquals(a, b)) return true;
-            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
-            return a.GetDecrypted() == b.GetDecrypted();
-        }
-        public static bool operator !=(ObscuredString a, ObscuredString b) { return !(a == b); }
-
-        public bool Equals(ObscuredString other) { return this == other; }
-        public override bool Equals(object obj) { return Equals(obj as ObscuredString); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 
         public override string ToString() { return GetDecrypted(); }
     }

@@ -1,15 +1,7 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): no ad is ever ready and Show shows nothing.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): the game only imports the namespace (it shows no ad), so this holds nothing more.
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static bool IsReady()
-        {
-            return false;
-        }
-
-        public static void Show()
-        {
-        }
     }
 }

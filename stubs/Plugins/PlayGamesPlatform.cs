@@ -1,5 +1,5 @@
-// Stand-in for Google Play Games' PlayGamesPlatform (GooglePlayGames): signs in one local player and keeps the scores and
-// achievement progress reported to it (ReportedScores / ReportedProgress, read by tests).
+// Stand-in for Google Play Games' PlayGamesPlatform (GooglePlayGames): signs in one local player and keeps the scores
+// reported to it (ReportedScores, read by tests).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,7 +15,6 @@ namespace GooglePlayGames
         private static PlayGamesPlatform instance;
 
         public static Dictionary<string, long> ReportedScores = new Dictionary<string, long>();
-        public static Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
 
         private LocalUser user = new LocalUser(LOCAL_PLAYER_ID, LOCAL_PLAYER_NAME);
 
@@ -56,12 +55,7 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            bool success = user.authenticated;
-            if (success)
-            {
-                ReportedProgress[achievementID] = progress;
-            }
-            if (callback != null) callback(success);
+            if (callback != null) callback(user.authenticated);
         }
 
         public void ShowAchievementsUI()

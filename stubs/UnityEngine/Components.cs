@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components (UnityEngine): Camera, AudioSource, ParticleSystem, Renderer, SpriteRenderer, colliders; they hold their state, nothing is drawn or played.
+// Stand-in for Unity's built-in components (UnityEngine): Camera, AudioSource, ParticleSystem, Renderer, SpriteRenderer, BoxCollider; they hold their state, nothing is drawn or played.
 using System;
 
 namespace UnityEngine
@@ -8,19 +8,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 1f;
-        public bool orthographic = true;
         public float depth;
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Object o in UnityPlayer.FindAll(typeof(Camera)))
-                    if (((Camera)o).CompareTag("MainCamera"))
-                        return (Camera)o;
-                return (Camera)Object.FindObjectOfType(typeof(Camera));
-            }
-        }
 
         float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
@@ -44,8 +32,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public float pitch = 1f;
-        public bool mute;
         public float time;
         bool m_playing;
 
@@ -53,40 +39,18 @@ namespace UnityEngine
 
         public void Play() { m_playing = clip != null; }
         public void Stop() { m_playing = false; time = 0f; }
-        public void Pause() { m_playing = false; }
     }
 
+    // Nothing is drawn and nobody asks whether it plays, so Play and Stop have nothing to change.
     public class ParticleSystem : Component
     {
-        bool m_playing = true;
-
-        public bool isPlaying { get { return m_playing; } }
-
-        public void Play() { Play(true); }
-        public void Play(bool withChildren)
-        {
-            m_playing = true;
-            if (withChildren)
-                foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
-                    p.m_playing = true;
-        }
-
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren)
-        {
-            m_playing = false;
-            if (withChildren)
-                foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
-                    p.m_playing = false;
-        }
-
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -94,23 +58,16 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
-    public class Collider : Component
+    public class BoxCollider : Component
     {
         public bool enabled = true;
-
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-    }
-
-    public class BoxCollider : Collider
-    {
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
         // World bounds: the box moved to the transform's position and scaled by its scale.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -120,14 +77,9 @@ namespace UnityEngine
         }
     }
 
-    public class Collider2D : Behaviour
-    {
-    }
-
+    // What a 2D collision hands to OnCollisionEnter2D: the object hit (nothing collides here).
     public class Collision2D
     {
-        public Collider2D collider;
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public GameObject gameObject;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (UnityEngine): a named node of the hierarchy holding components; activity, Find by name/path, GetComponent(s), AddComponent, SendMessage.
+// Stand-in for Unity's GameObject (UnityEngine): a named node of the hierarchy holding components; activity, Find by name/path, GetComponent(s), AddComponent.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,7 +14,6 @@ namespace UnityEngine
         Transform m_transform;
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
@@ -75,19 +74,11 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        internal IEnumerable<Component> Live()
+        IEnumerable<Component> Live()
         {
             for (int i = 0; i < m_components.Count; i++)
                 if (!m_components[i].m_destroyed)
                     yield return m_components[i];
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in Live())
-                if (type.IsInstanceOfType(c))
-                    return c;
-            return null;
         }
 
         public T GetComponent<T>()
@@ -98,120 +89,23 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(string type)
+        // The components of type T of the active objects of the tree, parents first.
+        void Collect<T>(List<T> list)
         {
-            foreach (Component c in Live())
-                if (c.GetType().Name == type)
-                    return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in Live())
-                if (c is T t)
-                    list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in Live())
-                if (type.IsInstanceOfType(c))
-                    list.Add(c);
-            return list.ToArray();
-        }
-
-        internal void Collect<T>(List<T> list, bool includeInactive, bool first)
-        {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
                 return;
             foreach (Component c in Live())
-            {
                 if (c is T t)
-                {
                     list.Add(t);
-                    if (first)
-                        return;
-                }
-            }
             foreach (Transform child in m_transform.m_children.ToArray())
-            {
-                if (first && list.Count > 0)
-                    return;
-                child.gameObject.Collect(list, includeInactive, first);
-            }
+                child.gameObject.Collect(list);
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(list, includeInactive, true);
-            return list.Count > 0 ? list[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (Component c in GetComponentsInChildren(type, includeInactive))
-                return c;
-            return null;
-        }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            Collect(list, includeInactive, false);
+            Collect(list);
             return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            Collect(list, includeInactive, false);
-            return list.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (!t.gameObject.activeInHierarchy)
-                    continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                    return c;
-            }
-            return default(T);
-        }
-        #endregion
-
-        #region messages
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        // Calls the method on every script of the object (any visibility); a message nobody takes is an error, as in Unity.
-        public void SendMessage(string methodName, object value)
-        {
-            bool found = false;
-            foreach (Component c in Live())
-            {
-                if (!(c is MonoBehaviour))
-                    continue;
-                MethodInfo m = UnityPlayer.FindMessage(c.GetType(), methodName, value);
-                if (m == null)
-                    continue;
-                found = true;
-                UnityPlayer.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            if (!found)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
         #endregion
 

@@ -6,27 +6,21 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
+        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            deltaTime = step * timeScale;
-            unscaledTime += step;
-            time += deltaTime;
+            deltaTime = step;
+            time += step;
         }
 
         internal static void Reset()
         {
-            timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = time = 0f;
             frameCount = 0;
         }
     }
@@ -35,39 +29,29 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> s_pending = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        internal static bool s_mouseWanted;
-        static bool s_mouseHeld, s_mouseDown, s_mouseUp;
 
+        // Taps reach the game as the host calling its handlers, so the pointer never goes down here.
         public static Vector3 mousePosition;
-        public static int touchCount { get { return s_mouseHeld ? 1 : 0; } }
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
 
         internal static void BeginFrame()
         {
             s_down.UnionWith(s_pending);
             s_pending.Clear();
-            s_mouseDown = s_mouseWanted && !s_mouseHeld;
-            s_mouseUp = !s_mouseWanted && s_mouseHeld;
-            s_mouseHeld = s_mouseWanted;
         }
 
         internal static void EndFrame()
         {
             s_down.Clear();
-            s_mouseDown = s_mouseUp = false;
         }
 
         internal static void Reset()
         {
             s_pending.Clear();
             EndFrame();
-            s_mouseWanted = s_mouseHeld = false;
-            mousePosition = Vector3.zero;
         }
     }
 
@@ -90,15 +74,10 @@ namespace UnityEngine
         public static int height = 1280;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
     public static class Application
     {
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version = "1.0";
         public static int targetFrameRate = -1;
-        public static string persistentDataPath { get { return UnityPlayer.DataFolder; } }
-        public static SystemLanguage systemLanguage { get { return UnityPlayer.SystemLanguage ?? SystemLanguage.English; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static void Quit() { UnityPlayer.QuitRequested = true; }
 
@@ -111,7 +90,6 @@ namespace UnityEngine
     {
         public static string deviceModel { get { return "UnityPlayer stand-in"; } }
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-        public static string deviceUniqueIdentifier { get { return "unityplayer-standin-device"; } }
         public static string graphicsDeviceName { get { return "No graphics (stand-in)"; } }
         public static string operatingSystem { get { return "UnityPlayer stand-in OS"; } }
     }
@@ -131,13 +109,9 @@ namespace UnityEngine
         public static void StopActivityIndicator() { }
     }
 
+    // The player's log is not kept: nothing reads it.
     public static class Debug
     {
-        public static void Log(object message) { UnityPlayer.AddLog(Convert.ToString(message)); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { UnityPlayer.AddLog("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message) { UnityPlayer.AddLog("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
+        public static void Log(object message) { }
     }
 }

@@ -13,55 +13,31 @@ namespace UnityEngine
         internal void ResetRuntime() { m_coroutines = new List<Coroutine>(); }
 
         #region coroutines
-        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-
-        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
                 throw new NullReferenceException("routine is null");
             if (m_destroyed || !gameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
-            }
-            var co = new Coroutine(this, routine, methodName);
+            var co = new Coroutine(this, routine);
             m_coroutines.Add(co);
             UnityPlayer.s_coroutines.Add(co);
             co.Step();
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = UnityPlayer.FindMessage(GetType(), methodName, value);
+            MethodInfo m = UnityPlayer.FindMessage(GetType(), methodName);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
-            }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return StartCoroutine(routine, methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine co in m_coroutines.ToArray())
                 if (co.m_root == routine)
-                    co.Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_owner == this)
-                routine.Stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in m_coroutines.ToArray())
-                if (co.m_methodName == methodName)
                     co.Stop();
         }
 
@@ -75,13 +51,7 @@ namespace UnityEngine
         #region invoke
         public void Invoke(string methodName, float time) { UnityPlayer.AddInvoke(this, methodName, time); }
 
-        public void CancelInvoke() { UnityPlayer.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { UnityPlayer.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return UnityPlayer.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return UnityPlayer.IsInvoking(this, methodName); }
+        public void CancelInvoke() { UnityPlayer.CancelInvoke(this); }
         #endregion
     }
 
@@ -98,7 +68,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour m_owner;
         internal readonly IEnumerator m_root;
-        internal readonly string m_methodName;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         float m_waitUntil;
@@ -106,11 +75,10 @@ namespace UnityEngine
         bool m_waiting;
         internal bool m_done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
             m_root = routine;
-            m_methodName = methodName;
             m_stack.Push(routine);
         }
 
@@ -152,7 +120,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    UnityPlayer.Report(e, m_owner);
+                    UnityPlayer.Errors.Add(e);
                     Stop();
                     return;
                 }
@@ -185,9 +153,6 @@ namespace UnityEngine
     }
 
     #region attributes
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class HideInInspector : Attribute { }
     #endregion

@@ -48,29 +48,10 @@ namespace UnityEngine
         #endregion
 
         #region Instantiate
-        public static Object Instantiate(Object original) { return Copy(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            Object copy = Copy(original, t => t.SetParent(parent, instantiateInWorldSpace));
-            return copy;
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Copy(original, t => { t.position = position; t.rotation = rotation; });
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Copy(original, t => { t.SetParent(parent, false); t.position = position; t.rotation = rotation; });
-        }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+        public static Object Instantiate(Object original) { return Copy(original); }
 
-        // Copies the GameObject hierarchy of the original, remaps references into the copy, places it, then wakes it.
-        static Object Copy(Object original, Action<Transform> place)
+        // Copies the GameObject hierarchy of the original, remaps references into the copy, then wakes it.
+        static Object Copy(Object original)
         {
             if (IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -94,7 +75,6 @@ namespace UnityEngine
                     copies.Add(c);
                 }
             }
-            place?.Invoke(root.transform);
             UnityPlayer.WireAll(copies);
             UnityPlayer.WakeTree(root);
             return original is Component oc ? (Object)map[oc] : root;
@@ -105,7 +85,6 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.m_active = src.m_active;
             go.layer = src.layer;
-            go.tag = src.tag;
             map[src] = go;
             Transform st = src.transform, t = go.transform;
             map[st] = t;
@@ -127,7 +106,7 @@ namespace UnityEngine
             return go;
         }
 
-        // Serialized fields (public / [SerializeField]) are copied with references remapped; other fields of game classes take
+        // Serialized (public) fields are copied with references remapped; other fields of game classes take
         // the values of a freshly constructed instance (their initializers), as Unity rebuilds a copy from its serialized data.
         // Stand-in classes (this assembly) keep all their state (their inspector values live in private fields).
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
@@ -196,20 +175,11 @@ namespace UnityEngine
         #endregion
 
         #region Destroy
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj))
                 return;
-            UnityPlayer.ScheduleDestroy(obj, Time.time + t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-                return;
-            UnityPlayer.DestroyNow(obj);
+            UnityPlayer.ScheduleDestroy(obj, Time.time);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -221,12 +191,10 @@ namespace UnityEngine
         #endregion
 
         #region Find
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in UnityPlayer.FindAll(type))
-                return o;
+            foreach (Object o in UnityPlayer.FindAll(typeof(T)))
+                return (T)o;
             return null;
         }
 
@@ -238,7 +206,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(UnityPlayer.FindAll(type)).ToArray(); }
         #endregion
     }
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -48,13 +47,6 @@ namespace UnityEngine
             return t != null && t.Type == JTokenType.Integer ? (int)t : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            JToken t = Data[key];
-            return t != null && t.Type == JTokenType.Float ? (float)t : defaultValue;
-        }
-
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
@@ -62,21 +54,7 @@ namespace UnityEngine
             return t != null && t.Type == JTokenType.String ? (string)t : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Data[key] != null; }
-
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Data.RemoveAll();
-            Save();
-        }
-
-        public static void Save()
+        static void Save()
         {
             Directory.CreateDirectory(UnityPlayer.DataFolder);
             File.WriteAllText(FilePath, Data.ToString(Formatting.Indented));

@@ -23,10 +23,6 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    public class Texture : Object { }
-
-    public class Texture2D : Texture { }
-
     public class Sprite : Object { }
 
     public class AudioClip : Object
@@ -40,37 +36,21 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
-        static readonly Type[] s_placeholders = { typeof(Sprite), typeof(AudioClip), typeof(Texture), typeof(Texture2D), typeof(Font) };
 
         internal static void ClearCache() { s_prefabs.Clear(); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
+        // A file under ResourcesFolder is a TextAsset, another path a prefab; art and sound (Sprite, AudioClip) a blank placeholder.
         public static Object Load(string path, Type systemTypeInstance)
         {
             string leaf = Path.GetFileName(path);
+            if (systemTypeInstance != typeof(Object))
+                return Placeholder(systemTypeInstance, leaf);
             string file = FindFile(path);
-            if (file != null && (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)))
+            if (file != null)
                 return new TextAsset { name = leaf, m_bytes = File.ReadAllBytes(file) };
-            foreach (Type t in s_placeholders)
-                if (systemTypeInstance == t)
-                    return Placeholder(t, leaf);
-            if (systemTypeInstance == typeof(TextAsset))
-                return null;
-            GameObject prefab = Prefab(path, leaf);
-            if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-                return prefab;
-            return prefab.GetComponent(systemTypeInstance);
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var list = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T)))
-                list.Add((T)o);
-            return list.ToArray();
+            return Prefab(path, leaf);
         }
 
         // Art folders that are not shipped, by the names the game picks from them (GameManager: BG sprites "bg1".."bg7", "pvpbg1", "worldmapbg1".."6", "dungeonbg1".."3").
@@ -80,9 +60,9 @@ namespace UnityEngine
         };
 
         // One asset per file of the folder (sorted by name); for an art folder that is not shipped, one placeholder per known name.
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        public static T[] LoadAll<T>(string path) where T : Object
         {
-            var list = new List<Object>();
+            var list = new List<T>();
             string dir = Path.Combine(UnityPlayer.ResourcesFolder, path);
             var names = new SortedSet<string>(StringComparer.Ordinal);
             if (Directory.Exists(dir))
@@ -91,16 +71,12 @@ namespace UnityEngine
                     if (!f.EndsWith(".meta"))
                         names.Add(Path.GetFileNameWithoutExtension(f));
             }
-            else if (s_artFolders.TryGetValue(path.Trim('/'), out string[] known) && Array.IndexOf(s_placeholders, systemTypeInstance) >= 0)
+            else if (s_artFolders.TryGetValue(path.Trim('/'), out string[] known))
             {
                 names.UnionWith(known);
             }
             foreach (string n in names)
-            {
-                Object o = Load(path.TrimEnd('/') + "/" + n, systemTypeInstance);
-                if (o != null)
-                    list.Add(o);
-            }
+                list.Add((T)Load(path.TrimEnd('/') + "/" + n, typeof(T)));
             return list.ToArray();
         }
 

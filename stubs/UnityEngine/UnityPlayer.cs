@@ -11,15 +11,12 @@ namespace UnityEngine
     public static class UnityPlayer
     {
         public static float FixedStep = 1f / 30f;
-        public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string DataFolder = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Path.GetTempPath(), "idlehero-data");
         public static bool QuitRequested;
         public static string LastOpenedURL;
-        public static bool LogToConsole;
-        public static List<string> Log = new List<string>();
         public static List<Exception> Errors = new List<Exception>();
         public static string ActiveSceneName;
-        public static SystemLanguage? SystemLanguage;
 
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static string s_pendingScene;
@@ -34,7 +31,6 @@ namespace UnityEngine
         static List<Component> s_toWake = new List<Component>();
         static List<KeyValuePair<Component, FieldInfo>> s_pendingFields = new List<KeyValuePair<Component, FieldInfo>>();
         static int s_wireDepth;
-        static long s_seq;
 
         class InvokeEntry
         {
@@ -86,12 +82,6 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { Input.s_pending.Add(key); }
 
-        public static void SetMouse(Vector3 position, bool pressed)
-        {
-            Input.mousePosition = position;
-            Input.s_mouseWanted = pressed;
-        }
-
         // The player closes: every live script gets OnApplicationQuit, as Unity sends before it stops.
         public static void Quit()
         {
@@ -125,7 +115,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             QuitRequested = false;
             LastOpenedURL = null;
-            Log.Clear();
             Errors.Clear();
         }
         #endregion
@@ -186,14 +175,9 @@ namespace UnityEngine
             s_invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
+        internal static void CancelInvoke(MonoBehaviour mb)
         {
-            s_invokes.RemoveAll(e => e.mb == (object)mb && (name == null || e.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return s_invokes.Exists(e => e.mb == (object)mb && (name == null || e.name == name));
+            s_invokes.RemoveAll(e => e.mb == (object)mb);
         }
 
         static void RunInvokes()
@@ -207,11 +191,9 @@ namespace UnityEngine
                 s_invokes.Remove(e);
                 if (e.mb.m_destroyed)
                     continue;
-                MethodInfo m = FindMessage(e.mb.GetType(), e.name, null);
-                if (m == null)
-                    Debug.LogError("Trying to Invoke method: " + e.mb.GetType().Name + "." + e.name + " couldn't be called.");
-                else
-                    Call(e.mb, m, null);
+                MethodInfo m = FindMessage(e.mb.GetType(), e.name);
+                if (m != null)
+                    Call(e.mb, m);
             }
         }
         #endregion
@@ -228,14 +210,6 @@ namespace UnityEngine
         {
             if (s_pendingScene == null)
                 return;
-            foreach (AsyncOperation op in s_pendingOps)
-            {
-                if (!op.allowSceneActivation)
-                {
-                    op.progress = 0.9f;
-                    return;
-                }
-            }
             string name = s_pendingScene;
             s_pendingScene = null;
             DoLoadScene(name);
@@ -250,10 +224,7 @@ namespace UnityEngine
         static void DoLoadScene(string name)
         {
             if (!s_scenes.TryGetValue(name, out Action build))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
                 return;
-            }
             foreach (GameObject go in s_objects.ToArray())
                 if (!go.m_destroyed && go.transform.m_parent == null && !go.m_dontDestroy)
                     DestroyNow(go);
@@ -265,7 +236,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Report(e, null);
+                Errors.Add(e);
             }
             finally
             {
@@ -279,11 +250,7 @@ namespace UnityEngine
         #region objects
         internal static void Register(GameObject go) { s_objects.Add(go); }
 
-        internal static void RegisterComponent(Component c)
-        {
-            c.m_seq = ++s_seq;
-            s_components.Add(c);
-        }
+        internal static void RegisterComponent(Component c) { s_components.Add(c); }
 
         internal static IEnumerable<GameObject> SceneObjects()
         {
@@ -411,10 +378,7 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is Transform)
-                {
-                    Debug.LogError("Can't destroy Transform component of '" + c.name + "'.");
                     return;
-                }
                 if (c is MonoBehaviour mb)
                 {
                     CallDisable(mb, true);
@@ -435,18 +399,17 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 mb.StopAllCoroutines();
-                CancelInvoke(mb, null);
+                CancelInvoke(mb);
             }
             c.m_destroyed = true;
         }
         #endregion
 
         #region inspector wiring
-        // Public / [SerializeField] instance fields, as Unity serializes them.
+        // Public instance fields, as Unity serializes them.
         internal static bool IsSerialized(FieldInfo f)
         {
-            return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
-                && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            return !f.IsStatic && !f.IsInitOnly && f.IsPublic;
         }
 
         internal static void AddedComponent(Component c)
@@ -471,7 +434,7 @@ namespace UnityEngine
                     }
                     catch (Exception e)
                     {
-                        Report(e, c);
+                        Errors.Add(e);
                     }
                     finally
                     {
@@ -555,7 +518,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action<GameObject>> PrefabBuilders = new Dictionary<string, Action<GameObject>>();
 
         // An array of objects or components that a scene would fill gets ArrayLength children named field[i]; other arrays are empty.
-        public static int ArrayLength = 10;
+        const int ArrayLength = 10;
 
         static Array NewArray(Component owner, string name, Type et)
         {
@@ -628,7 +591,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Report(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e, owner);
+                    Errors.Add(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
                 }
                 finally
                 {
@@ -655,68 +618,41 @@ namespace UnityEngine
         #region calls
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 
-        // A method of the class (any visibility, nearest declaration first) named `name`, taking no argument or the one given.
-        internal static MethodInfo FindMessage(Type type, string name, object arg)
+        // A method of the class (any visibility, nearest declaration first) named `name` and taking no argument.
+        internal static MethodInfo FindMessage(Type type, string name)
         {
-            string key = type.FullName + "|" + name + "|" + (arg == null ? "" : arg.GetType().FullName);
+            string key = type.FullName + "|" + name;
             if (s_methods.TryGetValue(key, out MethodInfo found))
                 return found;
             for (Type t = type; t != null && found == null; t = t.BaseType)
-            {
-                MethodInfo none = null;
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition)
-                        continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0)
-                        none = m;
-                    else if (ps.Length == 1 && arg != null && ps[0].ParameterType.IsInstanceOfType(arg))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0)
                         found = m;
-                }
-                found = found ?? none;
-            }
             s_methods[key] = found;
             return found;
         }
 
         static void CallMessage(MonoBehaviour mb, string name)
         {
-            MethodInfo m = FindMessage(mb.GetType(), name, null);
-            if (m != null && m.GetParameters().Length == 0)
-                Call(mb, m, null);
+            MethodInfo m = FindMessage(mb.GetType(), name);
+            if (m != null)
+                Call(mb, m);
         }
 
-        internal static object Call(object target, MethodInfo m, object[] args)
+        static void Call(MonoBehaviour mb, MethodInfo m)
         {
             try
             {
-                return m.Invoke(target, args);
+                m.Invoke(mb, null);
             }
             catch (TargetInvocationException e)
             {
-                Report(e.InnerException ?? e, target as Object);
+                Errors.Add(e.InnerException ?? e);
             }
             catch (Exception e)
             {
-                Report(e, target as Object);
+                Errors.Add(e);
             }
-            return null;
-        }
-
-        internal static void Report(Exception e, Object context)
-        {
-            Errors.Add(e);
-            AddLog("Exception" + (context == null ? "" : " in " + context.GetType().Name) + ": " + e);
-        }
-
-        internal static void AddLog(string line)
-        {
-            if (LogToConsole)
-                Console.Error.WriteLine(line);
-            Log.Add(line);
-            if (Log.Count > 200)
-                Log.RemoveRange(0, Log.Count - 200);
         }
         #endregion
     }

@@ -12,17 +12,15 @@ public class tk2dSpriteAnimationClip
         Once,
     }
 
-    public const int FRAME_COUNT = 8;
-    public const float DEFAULT_FPS = 12f;
+    private const int FRAME_COUNT = 8;
+    private const float DEFAULT_FPS = 12f;
 
-    public string name;
     public float fps = DEFAULT_FPS;
     public WrapMode wrapMode = WrapMode.Once;
     public tk2dSpriteAnimationFrame[] frames;
 
     public tk2dSpriteAnimationClip(string name)
     {
-        this.name = name;
         bool attack = false;
         foreach (Match word in Regex.Matches(name, "[A-Z][a-z]*|[a-z]+|[0-9]+"))
         {

@@ -3,5 +3,4 @@ public class tk2dSpriteAnimationFrame
 {
     public bool triggerEvent = false;
     public string eventInfo = string.Empty;
-    public int eventInt = 0;
 }

@@ -73,7 +73,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     private void Update()
     {
-        if (!playing || paused || currentClip == null)
+        if (!playing || paused)
         {
             return;
         }

@@ -26,10 +26,6 @@ public class WorldMapDungeonInfo : WorldMapDungeonInfoClass
     eUnitID.Ancientlich, eUnitID.Golddragon, eUnitID.Ancientdragon
   };
 
-  public WorldMapDungeonInfo()
-  {
-  }
-
   public WorldMapDungeonInfo(int level)
   {
     this.level = level;

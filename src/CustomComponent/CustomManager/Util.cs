@@ -115,11 +115,6 @@ public static class Util
     #endregion
 
     #region Math
-    public static long ToLong(double value)
-    {
-        return (long)value;
-    }
-
     public static long Clamp(long value, long min, long max)
     {
         if (value < min)

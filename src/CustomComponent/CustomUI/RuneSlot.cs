@@ -20,9 +20,4 @@ public class RuneSlot : MonoBehaviour
     {
         return item.IsEmpty();
     }
-
-    public Item GetItem()
-    {
-        return item;
-    }
 }

@@ -1,8 +1,6 @@
-// 월드맵에서 일을 받을 수 있는 NPC (WorldMap.GetIdleNpc가 찾은 WorldMapNPC를 가리킨다. 없으면 null)
+// 월드맵에서 일을 받을 수 있는 NPC (WorldMap.GetIdleNpc가 찾은 WorldMapNPC가 있을 때만 만든다. 없으면 null)
 public class Npc
 {
-    public WorldMapNPC worldMapNPC;
-
     public static implicit operator Npc(WorldMapNPC worldMapNPC)
     {
         if (worldMapNPC == null)
@@ -10,6 +8,6 @@ public class Npc
             return null;
         }
 
-        return new Npc() { worldMapNPC = worldMapNPC };
+        return new Npc();
     }
 }

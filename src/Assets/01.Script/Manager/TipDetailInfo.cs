@@ -7,16 +7,13 @@ public class TipDetailInfo : MonoBehaviour
     public UILabel content;
     public UILabel ok;
 
-    private int index;
-
     public void Show(int i)
     {
         TipMassageManager tip = SingletonMono_Destroyable<TipMassageManager>.Instance;
-        index = Mathf.Clamp(i, 0, tip.GetTipCount() - 1);
 
         Util.SetTitleFont(title);
-        title.text = tip.GetTipTitle(index);
-        content.text = tip.GetTipDetail(index);
+        title.text = tip.GetTipTitle(i);
+        content.text = tip.GetTipDetail(i);
         ok.text = Locale.Text("확인");
     }
 

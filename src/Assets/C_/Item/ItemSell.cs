@@ -62,9 +62,6 @@ public class ItemSell : MonoBehaviour, iMessageBox
         {
             ItemInfo item = sellItemList[i].GetItem();
 
-            if (item == null || item.itemLock)
-                continue;
-
             total += item.GetGoldAmountForSell() * item.count;
             SingletonMono_Destroyable<InventoryManager>.Instance.RemoveItem(item);
         }

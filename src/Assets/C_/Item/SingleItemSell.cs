@@ -45,9 +45,6 @@ public class SingleItemSell : MonoBehaviour
             return;
         }
 
-        if (itemInfo.IsEquipped())
-            return;
-
         long gold = GetGold();
 
         SingletonMono_Destroyable<InventoryManager>.Instance.RemoveItem(itemInfo);

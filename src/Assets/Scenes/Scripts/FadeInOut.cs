@@ -8,7 +8,6 @@ public class FadeInOut : SingletonMono_Destroyable<FadeInOut>
     public float alpha = 0f;
     public eFadeType fadeType = eFadeType.FadeIn;
     public eFadeEffectType fadeEffectType = eFadeEffectType.Mesh;
-    public bool isFading = false;
 
     IEnumerator ieFade = null;
 
@@ -56,8 +55,6 @@ public class FadeInOut : SingletonMono_Destroyable<FadeInOut>
 
     IEnumerator coFade(iFadeInOut caller, float target, float duration)
     {
-        isFading = true;
-
         float from = alpha;
         float sumTime = 0f;
         while (sumTime < duration)
@@ -68,7 +65,6 @@ public class FadeInOut : SingletonMono_Destroyable<FadeInOut>
         }
 
         alpha = target;
-        isFading = false;
         ieFade = null;
 
         if (caller != null)
@@ -82,8 +78,6 @@ public class FadeInOut : SingletonMono_Destroyable<FadeInOut>
             StopCoroutine(ieFade);
             ieFade = null;
         }
-
-        isFading = false;
     }
     #endregion
 }

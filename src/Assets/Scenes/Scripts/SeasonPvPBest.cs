@@ -22,13 +22,13 @@ public class SeasonPvPBest : SingletonMono<SeasonPvPBest>, iWWWResult, iMessageB
         main.SetActive(show);
     }
 
-    // 마지막으로 받은 1위 유저 아이디 (처음엔 저장된 값)
+    // 마지막으로 받은 1위 유저 아이디
     public string GetBestUserID()
     {
         if (bestUser != null)
             return bestUser.userID;
 
-        return PlayerPrefs.GetString("SeasonBestUserID", string.Empty);
+        return string.Empty;
     }
 
     public void OnResult(eServerAPIType apiType, eServerResult result, object data)
@@ -45,7 +45,6 @@ public class SeasonPvPBest : SingletonMono<SeasonPvPBest>, iWWWResult, iMessageB
         }
 
         bestUser = user;
-        PlayerPrefs.SetString("SeasonBestUserID", user.userID);
 
         portrait.spriteName = Util.GetPortrait(user.portrait);
         nickname.text = user.nickname;

@@ -6,8 +6,6 @@ public class TabItem : MonoBehaviour
     public UILabel title;
     public UISprite border;
 
-    public bool isSelected = false;
-
     public void Init(string title)
     {
         this.title.text = title;
@@ -16,8 +14,6 @@ public class TabItem : MonoBehaviour
 
     public void SetSelect(bool select)
     {
-        isSelected = select;
-
         Color color = select ? Util.ToColor(240, 175, 60) : Util.ToColor(255, 235, 171);
         title.color = color;
         border.color = color;

@@ -8,10 +8,6 @@ public class ArchivementInfo : ArchivementInfoClass
 	[JsonIgnore]
 	public eArchivementID archivementID;
 
-	public ArchivementInfo()
-	{
-	}
-
 	public ArchivementInfo(eArchivementID archivementID)
 	{
 		this.archivementID = archivementID;

@@ -6,7 +6,6 @@ using Server20;
 public class HeroUI : SingletonMono_Destroyable<HeroUI>, iMenu, iMessageBox
 {
     public GameObject main;
-    public UIPanel panel;
     public UIGrid grid;
 
     public HeroSkillUI skillUI;

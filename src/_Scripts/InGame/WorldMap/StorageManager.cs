@@ -8,16 +8,9 @@ public class StorageManager : SingletonMono_Destroyable<StorageManager>
     private const int DEFAULT_ROW_COUNT = 4;
     private const int DEFAULT_COL_COUNT = 7;
 
-    private bool inited = false;
-
     #region Init
     public void Init()
     {
-        if (inited)
-            return;
-
-        inited = true;
-
         List<ItemInfo> initItemList = GetUserStorageData().initItemList;
         for (int i = 0; i < initItemList.Count; i++)
         {
@@ -212,11 +205,6 @@ public class StorageManager : SingletonMono_Destroyable<StorageManager>
     public bool IsFullInventory()
     {
         return GetItemList().Count >= GetAllSlotCount();
-    }
-
-    public int GetEmptySlotCount()
-    {
-        return GetAllSlotCount() - GetItemList().Count;
     }
 
     public int GetAllSlotCount()

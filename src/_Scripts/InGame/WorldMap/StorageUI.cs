@@ -32,11 +32,6 @@ public class StorageUI : SingletonMono_Destroyable<StorageUI>, iMessageBox
         UpdateSlot();
     }
 
-    public void Hide()
-    {
-        main.SetActive(false);
-    }
-
     public bool IsShow()
     {
         return main.activeInHierarchy;

@@ -225,11 +225,6 @@ public class StoreInfo : StoreInfoClass
 		return storeItemID == eStoreItemID.RandomBox_10 || storeItemID == eStoreItemID.RandomBox_20;
 	}
 
-	public List<AssetInfoClass> GetRewardList()
-	{
-		return rewardList;
-	}
-
 	#endregion
 
 	#region text

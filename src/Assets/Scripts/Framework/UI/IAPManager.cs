@@ -56,7 +56,6 @@ public class IAPManager : SingletonMono<IAPManager>, IStoreListener, iWWWResult
 
     public void OnInitializeFailed(InitializationFailureReason error)
     {
-        Debug.Log("IAP Init Failed: " + error.ToString());
     }
 
     #endregion Init

@@ -8,7 +8,6 @@ public class SelectUI : MonoBehaviour
     public UILabel itemList;
 
     private PvPReward parent;
-    private int menuWidth;
     private bool inited = false;
 
     private List<int> valueList = new List<int>();
@@ -17,7 +16,6 @@ public class SelectUI : MonoBehaviour
     public void Init(PvPReward parent, int menuWidth)
     {
         this.parent = parent;
-        this.menuWidth = menuWidth;
 
         valueList.Clear();
         textList.Clear();

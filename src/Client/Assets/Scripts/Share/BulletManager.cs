@@ -82,7 +82,7 @@ public class BulletManager : SingletonMono_Destroyable<BulletManager>
         go.transform.localScale = Vector3.one;
         go.transform.localRotation = Quaternion.identity;
 
-        Bullet bullet = GetBullet(go, bi.gpt);
+        Bullet bullet = go.GetComponent<Bullet>();
         bullet.poi = poi;
         bulletList.Add(bullet);
 
@@ -95,34 +95,6 @@ public class BulletManager : SingletonMono_Destroyable<BulletManager>
         bullet.Init(bi);
     }
 
-    // 프리팹이 없어서 리소스는 빈 오브젝트로 만들어지므로, Bullet 프리팹의 구성(스프라이트, 애니메이터, 꼬리)을 여기서 맞춘다.
-    private Bullet GetBullet(GameObject go, eGamePrefabType gpt)
-    {
-        Bullet bullet = go.GetComponent<Bullet>();
-        if (bullet == null)
-        {
-            bullet = go.AddComponent<Bullet>();
-        }
-
-        if (gpt == eGamePrefabType.Bullet)
-        {
-            if (go.GetComponent<tk2dSprite>() == null)
-            {
-                go.AddComponent<tk2dSprite>();
-            }
-            if (go.GetComponent<tk2dSpriteAnimator>() == null)
-            {
-                go.AddComponent<tk2dSpriteAnimator>();
-            }
-            if (go.transform.childCount == 0)
-            {
-                GameObject trail = new GameObject("Trail");
-                trail.transform.SetParent(go.transform);
-            }
-        }
-
-        return bullet;
-    }
     #endregion
 
     #region [Remove]

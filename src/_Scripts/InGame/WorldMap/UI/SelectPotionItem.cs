@@ -61,11 +61,6 @@ public class SelectPotionItem : MonoBehaviour
         selectFrame.SetActive(select);
     }
 
-    public bool IsSelected()
-    {
-        return selectFrame.activeSelf;
-    }
-
     // button click
     public void OnClick_Item()
     {

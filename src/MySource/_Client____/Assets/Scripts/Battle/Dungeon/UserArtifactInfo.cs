@@ -8,10 +8,6 @@ public class UserArtifactInfo : UserArtifactInfoClass
 	[JsonIgnore]
 	public eArtifactAbilityType abilityType;
 
-	public UserArtifactInfo()
-	{
-	}
-
 	public UserArtifactInfo(eArtifactAbilityType abilityType)
 	{
 		this.abilityType = abilityType;
