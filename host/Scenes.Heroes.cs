@@ -1,5 +1,4 @@
 // The heroes part of the Game scene: what the hero tab, its windows, the hero popups and the hero list prefabs hold.
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -13,7 +12,7 @@ public static partial class Scenes
         // a hero's info: four stats with their help icons, two tabs (skills, abilities), three reinforce buttons (+1, +10, +100)
         HeroInfoUI info = heroUI.heroInfoUI;
         info.statValue = First(info.statValue, 4);
-        info.abilityIcon = FirstObjects(info.abilityIcon, 4);
+        info.abilityIcon = First(info.abilityIcon, 4);
         info.tabSprite = First(info.tabSprite, 2);
         info.tabButton = First(info.tabButton, 2);
         info.tabLabel = First(info.tabLabel, 2);
@@ -60,7 +59,7 @@ public static partial class Scenes
         promotion.heroPortrait = First(promotion.heroPortrait, 2);
         promotion.heroStartGrid = First(promotion.heroStartGrid, 2);
         promotion.uprgradeInfo = First(promotion.uprgradeInfo, 4);
-        promotion.selectFrame = FirstObjects(promotion.selectFrame, 4);
+        promotion.selectFrame = First(promotion.selectFrame, 4);
         promotion.skillIcon = First(promotion.skillIcon, 2);
         promotion.materialItem = First(promotion.materialItem, 3);
         promotion.materialAmount = First(promotion.materialAmount, 3);
@@ -81,7 +80,7 @@ public static partial class Scenes
         {
             HeroItem item = go.AddComponent<HeroItem>();
             item.statLabel = First(item.statLabel, 4);
-            item.abilityIcon = FirstObjects(item.abilityIcon, 4);
+            item.abilityIcon = First(item.abilityIcon, 4);
             item.button = First(item.button, 3);
             item.amount = First(item.amount, 3);
             item.buttonLabel = First(item.buttonLabel, 3);
@@ -93,12 +92,5 @@ public static partial class Scenes
             HeroShopItem item = go.AddComponent<HeroShopItem>();
             item.statLabel = First(item.statLabel, 4);
         };
-    }
-
-    // the first n of an inspector array of objects that the scene holds n of
-    static GameObject[] FirstObjects(GameObject[] array, int n)
-    {
-        for (int i = n; i < array.Length; i++) UnityEngine.Object.Destroy(array[i]);
-        return array.Take(n).ToArray();
     }
 }

@@ -43,8 +43,7 @@ public static partial class Scenes
         contact.tabLabel = First(contact.tabLabel, 2);
         contact.tabButton = First(contact.tabButton, 2);
         contact.tabSprite = First(contact.tabSprite, 2);
-        for (int i = 2; i < contact.tabContent.Length; i++) Object.Destroy(contact.tabContent[i]);
-        System.Array.Resize(ref contact.tabContent, 2);
+        contact.tabContent = First(contact.tabContent, 2);
     }
 
     static void OptionButtons(OptionItem item, int count)

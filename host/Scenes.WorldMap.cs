@@ -1,7 +1,6 @@
 // The world-map part of the Game scene: the map's two cameras, the armies' arrows, its one menu (the storage), the
 // world-map dungeon window's three tabs, potion slots and button rows, the dungeon menu's drop icons, and the dungeon
 // result window's buttons and reward slots.
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -15,15 +14,15 @@ public static partial class Scenes
         map.unitCamera.orthographicSize = Screen.height / 2f / 50f;
 
         // an army on the map (mine, and each other player's): two arrows (right, left)
-        map.myArmy.arrow = FirstGameObjects(map.myArmy.arrow, 2);
+        map.myArmy.arrow = First(map.myArmy.arrow, 2);
         UnityPlayer.PrefabBuilders["Prefabs/UI/MapArmy"] = go =>
         {
             MapArmy army = go.AddComponent<MapArmy>();
-            army.arrow = FirstGameObjects(army.arrow, 2);
+            army.arrow = First(army.arrow, 2);
         };
 
         // the world map's menus, in eWorldMapMenu order: the storage
-        map.worldMapUI.worldMapMenu = FirstGameObjects(map.worldMapUI.worldMapMenu, 1);
+        map.worldMapUI.worldMapMenu = First(map.worldMapUI.worldMapMenu, 1);
 
         // the world-map dungeon window: three tabs (battle, monsters, rewards), three potion slots, three button rows
         // (start; reset; the time left)
@@ -32,9 +31,9 @@ public static partial class Scenes
         dungeon.grid = First(dungeon.grid, 3);
         dungeon.tabLabel = First(dungeon.tabLabel, 3);
         dungeon.tabBorder = First(dungeon.tabBorder, 3);
-        dungeon.tabContent = FirstGameObjects(dungeon.tabContent, 3);
+        dungeon.tabContent = First(dungeon.tabContent, 3);
         dungeon.SelectPotionItems = First(dungeon.SelectPotionItems, 3);
-        dungeon.buttonsContainer = FirstGameObjects(dungeon.buttonsContainer, 3);
+        dungeon.buttonsContainer = First(dungeon.buttonsContainer, 3);
         dungeon.buttons = First(dungeon.buttons, 3);
         dungeon.buttonLabels = First(dungeon.buttonLabels, 3);
 
@@ -49,12 +48,5 @@ public static partial class Scenes
         DungeonInfoUI result = UIManager.Instance.dungeonInfoUI;
         result.button = First(result.button, 2);
         result.rewardItem = First(result.rewardItem, 3);
-    }
-
-    // the first n of an inspector array of objects that the scene holds n of
-    static GameObject[] FirstGameObjects(GameObject[] array, int n)
-    {
-        for (int i = n; i < array.Length; i++) Object.Destroy(array[i]);
-        return array.Take(n).ToArray();
     }
 }

@@ -134,6 +134,13 @@ public static partial class Scenes
         return array.Take(n).ToArray();
     }
 
+    // the first n of an inspector array of objects that the scene holds n of
+    static GameObject[] First(GameObject[] array, int n)
+    {
+        for (int i = n; i < array.Length; i++) UnityEngine.Object.Destroy(array[i]);
+        return array.Take(n).ToArray();
+    }
+
     // the unit prefab: the parts Unit finds by name (its class is added by UnitManager)
     static void BuildUnit(GameObject unit)
     {
