@@ -11,6 +11,7 @@ public class CoreTests
     [InlineData(99999L, false, "99,999")]
     [InlineData(100000L, false, "100K")]
     [InlineData(1999L, true, "1.99K")]
+    [InlineData(4600L, true, "4.6K")]
     [InlineData(999L, true, "999")]
     [InlineData(-25600L, true, "-25.6K")]
     public void NumbersAreAbbreviatedRoundingDown(long value, bool isShort, string expected)

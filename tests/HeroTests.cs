@@ -283,6 +283,15 @@ public class HeroTests : IClassFixture<HeroTests.Game>
         Assert.Equal((eUnitPosition)(empty + 1), hero.allPosition);
         Assert.False(HeroUI.Instance.IsShowTeamManagementUI());
         Assert.True(HeroUI.Instance.main.activeSelf);
+
+        // a hero taken off the team: the stage runs on without an error, and the DPS meter lists only the placed heroes
+        int errors = UnityPlayer.Errors.Count;
+        TestGame.Run($"click HeroUI.OnClick_TeamManagement\nclick PositionItem#{empty + 1}.OnClick_Item\nclick TeamManagementUI.OnClick_Apply\nseconds 30");
+        Assert.Equal(eUnitPosition.None, hero.allPosition);
+        Assert.Empty(UnityPlayer.Errors.Skip(errors));
+        TestGame.Run("click HeroUI.ShowMenu DPS 0\nseconds 2");
+        string[] rows = UnityEngine.Object.FindObjectsOfType<DPSItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.heroName.text).ToArray();
+        Assert.Equal(Data.userData.userCharacterData.GetAllocatedCharacterList().Select(h => h.GetHeroName()).OrderBy(n => n), rows.OrderBy(n => n));
     }
 
     [Fact]

@@ -52,11 +52,11 @@ public class ItemTests
         return TestGame.Run("seconds 1\n" + then);
     }
 
-    // no error thrown by the game since the test began (the stage battle's DPS meter fails on its own: not ours)
+    // no error thrown by the game since the test began
     readonly int errorsBefore = UnityPlayer.Errors.Count;
     void AssertNoErrors()
     {
-        var errors = UnityPlayer.Errors.Skip(errorsBefore).Where(e => e.StackTrace?.Contains("DPSUI.BattleUpdate") != true).ToList();
+        var errors = UnityPlayer.Errors.Skip(errorsBefore).ToList();
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -237,7 +238,44 @@ public class PvPTests : IClassFixture<PvPTests.World>
         PlayAs(AliceFolder);
         shown = TestGame.Run("click PvPUI.OnClick_BattleLog\nseconds 1\nclick BattleLog.OnClick_Tab2\nseconds 1\nshow BattleLogItem\nshow BattleLog");
         Assert.True(shown.Contains("nickname: Bobby") && shown.Contains("result: 패배") && shown.Contains("rating: 0"), shown + Errors);
-        shown = TestGame.Run("click MessageBoxManager.OnClick_Close\nseconds 1\nclick PvPUI.OnClick_UserInfo\nseconds 1\nclick ShowUserInfo.OnClick_Respect\nseconds 1\nshow RespectLog");
-        Assert.True(shown.Contains("Bobby님이 존경합니다."), shown + Errors);
+        shown = TestGame.Run("click MessageBoxManager.OnClick_Close\nseconds 1\nclick PvPUI.OnClick_UserInfo\nseconds 1\nshow ShowUserInfo\nclick ShowUserInfo.OnClick_Respect\nseconds 1\nshow RespectLog");
+        Assert.True(shown.Contains("Bobby님이 존경합니다.") && shown.Contains("respectCount: 존경: 1"), shown + Errors);
+    }
+
+    [Fact]
+    public void ANormalFightWon_PaysItsFiftyGold_ByServerMail_AtTheNextStart()
+    {
+        PlayAs(AliceFolder);
+        StartFight(1);
+        EndFight(eBattleResult.Win);
+        TestGame.StartGame();
+        TestGame.RunUntil(() => GameManager.allInited && Data.userData.GetMailList().Count > 0, 30);
+        long gold = Data.GetAssetAmount(eAssetType.Gold);
+        string shown = TestGame.Run("click UIManager.OnClick_Mail\nseconds 1\nshow MailBoxItem\nclick MailBoxItem.OnClick_Get\nseconds 1");
+
+        Assert.True(shown.Contains("title: PvP 승리 보상"), shown + Errors);
+        Assert.Equal(gold + 50, Data.GetAssetAmount(eAssetType.Gold));
+        TestGame.StartGame();
+        TestGame.RunUntil(() => GameManager.allInited, 30);
+        Assert.Empty(Data.userData.GetMailList());
+    }
+
+    [Fact]
+    public void AStageFeat_ShowsAsAToastToTheOtherPlayerOnce()
+    {
+        PlayAs(AliceFolder);
+        Save.realMaxStageLevel = 19;
+        Data.userData.SetClearedStageLevel(20);
+        TestGame.Run("seconds 1");
+
+        PlayAs();
+        List<string> shown = new List<string>();
+        for (int i = 0; i < 40 * 30; i++)
+        {
+            TestGame.Run("frames 1");
+            if (Toast.Instance.eventMessage.activeSelf && (shown.Count == 0 || shown.Last() != Toast.Instance.eventLabel.text)) shown.Add(Toast.Instance.eventLabel.text);
+            else if (!Toast.Instance.eventMessage.activeSelf && shown.Count > 0 && shown.Last() != null) shown.Add(null);
+        }
+        Assert.Equal(new[] { "[u]Alice[/u]님이 20 스테이지를 클리어 했습니다.", null }, shown);
     }
 }

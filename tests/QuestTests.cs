@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Server20;
 using UnityEngine;
 using Xunit;
@@ -355,25 +354,7 @@ public class QuestTests : IClassFixture<QuestGame>
     }
     #endregion
 
-    #region events and message boxes
-    [Fact]
-    public void ServerEvent_ShowsAsAToastOnce_AndOnesOwnEventNot()
-    {
-        CloseBoxes();
-        string me = Singleton<DataManager>.Instance.GetUserID();
-        TestGame.Server.AddEvent(me, new JObject { ["eventNo"] = 7, ["eventType"] = (int)eEventType.StageClear, ["eventValue"] = 1200, ["userID"] = "other", ["userNickName"] = "Hong" });
-        TestGame.Server.AddEvent(me, new JObject { ["eventNo"] = 8, ["eventType"] = (int)eEventType.StageClear, ["eventValue"] = 40, ["userID"] = me, ["userNickName"] = "me" });
-        Toast toast = Toast.Instance;
-        List<string> shown = new List<string>();
-        for (int i = 0; i < 40 * 30; i++)
-        {
-            TestGame.Run("frames 1");
-            if (toast.eventMessage.activeSelf && (shown.Count == 0 || shown.Last() != toast.eventLabel.text)) shown.Add(toast.eventLabel.text);
-            else if (!toast.eventMessage.activeSelf && shown.Count > 0 && shown.Last() != null) shown.Add(null);
-        }
-        Assert.Equal(new[] { "[u]Hong[/u]님이 1,200 스테이지를 클리어 했습니다.", null }, shown);
-    }
-
+    #region message boxes
     class Caller : iMessageBox
     {
         public List<string> results = new List<string>();

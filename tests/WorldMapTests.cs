@@ -67,10 +67,10 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         errorsBefore = UnityPlayer.Errors.Count;
     }
 
-    // no error thrown by the game since the test began (the stage battle's DPS meter fails on its own: not ours)
+    // no error thrown by the game since the test began
     void AssertNoErrors()
     {
-        var errors = UnityPlayer.Errors.Skip(errorsBefore).Where(e => !e.StackTrace.Contains("DPSUI.BattleUpdate")).ToList();
+        var errors = UnityPlayer.Errors.Skip(errorsBefore).ToList();
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
@@ -248,13 +248,18 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         Run("click WorldMapDungeon.OnClick_SetEmptyAllPotion");
         Assert.True(window.SelectPotionItems.All(p => p.IsEmpty()) && !window.emptyAllButton.isEnabled);
         Run("click WorldMapDungeon.OnClick_AutoSelectPotion\nclick WorldMapDungeon.OnClick_Tab1\nseconds 1");
-        Assert.Equal(3, window.grid[0].GetComponentsInChildren<DungeonFriendItem>().Count(f => f.toggle.value));
+        DungeonFriendItem[] friends = window.grid[0].GetComponentsInChildren<DungeonFriendItem>();
+        Assert.Equal(3, friends.Count(f => f.toggle.value));
+        // the first friend tapped off, the fourth on: those three go in, each under its team flag
+        Run("click UIToggle#1.OnClick\nclick UIToggle#4.OnClick");
+        string[] picked = friends.Skip(1).Take(3).Select(f => f.nickname.text).ToArray();
 
         Run("click WorldMapDungeon.OnClick_BattleStart\nseconds 2");
         Assert.Equal(eGameType.WorldMapDungeon, GameManager.Instance.GetCurrentGameType());
         Assert.Equal(0, Data.GetAssetAmount(eAssetType.DungeonTicket));
         Assert.Equal(potions - 1, StorageManager.Instance.GetItemCount(potion));
-        Assert.Equal(3, GameManager.Instance.GetWorldMapDungeonUnit().GetFriendUserDataList().Count);
+        Assert.Equal(picked, GameManager.Instance.GetWorldMapDungeonUnit().GetFriendUserDataList().Select(u => u.GetNickName()));
+        Assert.Equal(picked, Enumerable.Range(1, 3).Select(i => UnityPlayer.FindActive<TeamFlag>(i).nickName.text));
 
         TestGame.RunUntil(() => UIManager.Instance.dungeonInfoUI.gameObject.activeSelf, 60);
         Run("seconds 1");
@@ -288,8 +293,10 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         SetAsset(eAssetType.DungeonTicket, 1);
         Run("click MessageBoxManager.OnClick_Close\nseconds 1\nclick WorldMapUnit.DoTouch\nseconds 1");
         WorldMapDungeon window = GameManager.Instance.worldMapDungeonWindow;
-        window.grid[0].GetComponentsInChildren<DungeonFriendItem>().First(f => f.toggle.value).toggle.value = false;
-        Run("click WorldMapDungeon.OnClick_BattleStart\nseconds 1");
+        Run("click UIToggle#4.OnClick\nclick WorldMapDungeon.OnClick_BattleStart");
+        Assert.Equal("3명만 선택 가능합니다.", Toast.Instance.normalLabel.text);
+        Run("click UIToggle#4.OnClick\nclick UIToggle#1.OnClick\nclick WorldMapDungeon.OnClick_BattleStart\nseconds 1");
+        Assert.Equal("전투를 함께할 플레이어 3명을 선택해 주세요.", Toast.Instance.normalLabel.text);
         Assert.Equal(eGameType.Stage, GameManager.Instance.GetCurrentGameType());
         Assert.Equal(1, Data.GetAssetAmount(eAssetType.DungeonTicket));
 

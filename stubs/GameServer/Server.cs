@@ -24,6 +24,8 @@ namespace GameServer
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, JObject> players = new Dictionary<string, JObject>();
         readonly Dictionary<string, int> coupons = new Dictionary<string, int>();
+        // every event (EventInfoClass: a player's feat) sent, in order; its eventNo is its place, from 1
+        readonly JArray events = new JArray();
         readonly object gate = new object();
 
         public static Server Start(string folder)
@@ -47,6 +49,8 @@ namespace GameServer
             string couponFile = Path.Combine(folder, "coupons.json");
             if (File.Exists(couponFile))
                 foreach (var pair in JObject.Parse(File.ReadAllText(couponFile))) coupons[pair.Key] = (int)pair.Value;
+            string eventFile = Path.Combine(folder, "events.json");
+            if (File.Exists(eventFile)) events = JArray.Parse(File.ReadAllText(eventFile));
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -58,17 +62,6 @@ namespace GameServer
         public void Stop()
         {
             listener.Close();
-        }
-
-        // an event (EventInfoClass: another player's feat) for a player to get from GetEventList
-        public void AddEvent(string userID, JObject e)
-        {
-            lock (gate)
-            {
-                JObject p = Player(userID) ?? NewPlayer(userID);
-                ((JArray)p["events"]).Add(e);
-                Keep(p);
-            }
         }
 
         #region encoding
@@ -145,7 +138,7 @@ namespace GameServer
             JObject p = new JObject
             {
                 ["userID"] = userID, ["userNo"] = players.Count + 1, ["userGID"] = string.Empty, ["save"] = null,
-                ["respectLog"] = new JArray(), ["battleLog"] = new JArray(), ["events"] = new JArray(),
+                ["respectLog"] = new JArray(), ["battleLog"] = new JArray(), ["eventsSeen"] = events.Count, ["mail"] = new JArray(),
                 ["dailyPackage"] = new JObject(), ["block"] = false,
             };
             players[userID] = p;
@@ -274,7 +267,7 @@ namespace GameServer
                 case "CheckConnect":
                     return Json(new JObject
                     {
-                        ["serverVersion"] = VersionObject(), ["mailList"] = new JArray(),
+                        ["serverVersion"] = VersionObject(), ["mailList"] = me?["mail"] ?? new JArray(),
                         ["respectCount"] = me?["respectLog"]?.Count() ?? 0,
                     });
                 case "LoadUserData":
@@ -327,6 +320,14 @@ namespace GameServer
                         JObject opponent = Player((string)attack["opponentID"]);
                         JToken defence = opponent == null ? null : Log(opponent).FirstOrDefault(l => (int)l["logType"] == 1 && (int)l["pvpNo"] == (int)attack["pvpNo"]);
                         if (defence != null) { defence["result"] = 1; Keep(opponent); }
+                        // a normal fight won pays what its result window shows (PvPInfoUI: 50 gold), by server mail for 7 days
+                        if (type == 0)
+                        {
+                            JArray mail = me["mail"] as JArray ?? new JArray();
+                            mail.Add(new JObject { ["title"] = "PvP 승리 보상", ["assetList"] = new JArray(new JObject { ["assetType"] = 0, ["amount"] = 50 }),
+                                ["remainTime"] = DateTime.Now.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") });
+                            me["mail"] = mail;
+                        }
                         Keep(me);
                         return "OK";
                     }
@@ -374,15 +375,25 @@ namespace GameServer
                     status = 403;
                     return string.Empty;
                 case "DeleteMail":
+                    // the player took its server mail (CheckConnect's mailList)
+                    if (me != null) { me["mail"] = new JArray(); Keep(me); }
                     return "OK";
                 case "GetEventList":
-                    return Json(new JObject { ["eventInfoList"] = me?["events"] ?? new JArray() });
+                    {
+                        // the other players' events sent since this player's last list
+                        int seen = (int?)me?["eventsSeen"] ?? events.Count;
+                        JArray list = new JArray(events.Skip(seen).Where(e => (string)e["userID"] != userID));
+                        if (me != null) { me["eventsSeen"] = events.Count; Keep(me); }
+                        return Json(new JObject { ["eventInfoList"] = list });
+                    }
                 case "SendEventInfo":
                     if (me != null)
                     {
-                        JArray events = (JArray)me["events"];
-                        foreach (JToken e in events.Where(e => (int)e["eventNo"] == (int)data["eventNo"]).ToList()) e.Remove();
-                        Keep(me);
+                        JObject e = (JObject)data.DeepClone();
+                        e["eventNo"] = events.Count + 1;
+                        if (string.IsNullOrEmpty((string)e["userNickName"])) e["userNickName"] = UserSave(me)["nickName"] ?? string.Empty;
+                        events.Add(e);
+                        File.WriteAllText(Path.Combine(folder, "events.json"), events.ToString());
                     }
                     return "OK";
                 case "SetSendDailyPackage":

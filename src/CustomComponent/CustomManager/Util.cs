@@ -622,7 +622,7 @@ public static class Util
 
         int decimals = scaled < 10.0 ? 2 : (scaled < 100.0 ? 1 : 0);
         double factor = Math.Pow(10, decimals);
-        scaled = Math.Floor(scaled * factor) / factor;
+        scaled = Math.Floor(Math.Round(scaled * factor, 6)) / factor;
 
         string text = scaled.ToString("0." + new string('#', decimals), CultureInfo.InvariantCulture);
         return (value < 0 ? "-" : "") + text + ABB_UNITS[unit];

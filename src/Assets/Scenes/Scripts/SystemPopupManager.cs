@@ -1,3 +1,4 @@
+using System.Collections;
 using Server20;
 using UnityEngine;
 
@@ -38,7 +39,7 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
         request.userID = Singleton<DataManager>.Instance.GetUserID();
         request.clientOS = Util.GetOS();
         request.lang = Singleton<Locale>.Instance.GetCurrentSupportLanguage();
-        request.requestMailList = false;
+        request.requestMailList = true;
 
         SingletonMono<WWWManager>.Instance.CallServerAPI(this, eServerAPIType.CheckConnect, request.ToJson());
     }
@@ -91,7 +92,27 @@ public class SystemPopupManager : SingletonMono_Destroyable<SystemPopupManager>,
             Show(checkConnect.systemPopup, checkConnect.systemMessageTitle, checkConnect.systemMessageContent, checkConnect.systemMessageButton, string.Empty);
         }
 
+        // 서버가 보낸 우편과 존경 수는 유저 데이터를 불러온 뒤 넣는다.
+        if (checkConnect != null)
+            StartCoroutine(coSetServerUserData(checkConnect));
+
         finishCheck = true;
+    }
+
+    IEnumerator coSetServerUserData(CheckConnectClass checkConnect)
+    {
+        while (Singleton<DataManager>.Instance.userData == null || Singleton<DataManager>.Instance.userData.initLoadUserDataResult != eLoadingDataResult.Done)
+            yield return null;
+
+        UserData userData = Singleton<DataManager>.Instance.userData;
+        userData.userSaveData.respectCount = checkConnect.respectCount;
+
+        // 받은 우편은 우편함에 넣고 서버에서 지운다.
+        if (checkConnect.mailList != null && checkConnect.mailList.Length > 0)
+        {
+            userData.mailData.SetData(JsonFx.Json.JsonWriter.Serialize(checkConnect.mailList));
+            SingletonMono<WWWManager>.Instance.CallServerAPI(this, eServerAPIType.DeleteMail);
+        }
     }
     #endregion
 

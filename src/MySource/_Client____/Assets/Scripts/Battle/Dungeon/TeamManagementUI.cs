@@ -75,6 +75,7 @@ public class TeamManagementUI : MonoBehaviour
 
         Hide();
 
+        DPSManager.Instance.DoReset();
         HeroUI.Instance.UpdateHeroList();
         HeroUI.Instance.ShowMenu(eHeroMenu.Main);
 
