@@ -249,7 +249,7 @@ public class PvPTests : IClassFixture<PvPTests.World>
         StartFight(1);
         EndFight(eBattleResult.Win);
         TestGame.StartGame();
-        TestGame.RunUntil(() => GameManager.allInited && Data.userData.GetMailList().Count > 0, 30);
+        TestGame.RunUntil(() => GameManager.allInited && Data.userData.GetMailList().Any(m => m.title == "PvP 승리 보상"), 30);
         long gold = Data.GetAssetAmount(eAssetType.Gold);
         string shown = TestGame.Run("click UIManager.OnClick_Mail\nseconds 1\nshow MailBoxItem\nclick MailBoxItem.OnClick_Get\nseconds 1");
 
