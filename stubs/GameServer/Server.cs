@@ -138,7 +138,7 @@ namespace GameServer
             JObject p = new JObject
             {
                 ["userID"] = userID, ["userNo"] = players.Count + 1, ["userGID"] = string.Empty, ["save"] = null,
-                ["respectLog"] = new JArray(), ["battleLog"] = new JArray(), ["eventsSeen"] = events.Count, ["mail"] = new JArray(),
+                ["respectLog"] = new JArray(), ["battleLog"] = new JArray(), ["eventsSeen"] = events.Count,
                 ["dailyPackage"] = new JObject(), ["block"] = false,
             };
             players[userID] = p;
