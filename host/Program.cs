@@ -146,6 +146,7 @@ public static class Program
             case tk2dTextMesh mesh: Console.WriteLine("  " + name + ": " + mesh.text); break;
             case UIProgressBar bar: if (bar.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + bar.value.ToString("0.00", CultureInfo.InvariantCulture)); break;
             case UIButton button: if (button.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + (button.isEnabled ? "enabled" : "disabled")); break;
+            case UIToggle toggle: if (toggle.gameObject.activeInHierarchy) Console.WriteLine("  " + name + ": " + (toggle.value ? "on" : "off")); break;
             case UISprite sprite:
                 if (sprite.gameObject.activeInHierarchy)
                     Console.WriteLine("  " + name + ": " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
