@@ -151,17 +151,16 @@ public class AssetUI : SingletonMono_Destroyable<AssetUI>, iMessageBox
 
   public void UpdateAsset(ItemInfo updateItem, long prevAmount, long updateAmount)
   {
-    if (GameOption.GetOptionValue(eOptionType.GamePerformance) == 0)
-    {
-      return;
-    }
     var targetItem = GetAssetItem(updateItem);
     if (targetItem == null)
     {
       return;
     }
 
-    SingletonMono_Destroyable<AssetUpdateEffectManager>.Instance.Show(targetItem.transform.position, updateItem, updateAmount, 0f, null);
+    if (GameOption.GetOptionValue(eOptionType.GamePerformance) > 0)
+    {
+      SingletonMono_Destroyable<AssetUpdateEffectManager>.Instance.Show(targetItem.transform.position, updateItem, updateAmount, 0f, null);
+    }
     targetItem.UpdateAssetAmount(prevAmount);
   }
 
