@@ -129,6 +129,8 @@ public class BuffItem : MonoBehaviour {
                         SingletonMono_Destroyable<BuffManager>.Instance.Reposition();
                     }
                     Set3XSpeed(false);
+                    if (enableBuff)
+                        SetEnable(true, false);
 
                     return;
                 }
