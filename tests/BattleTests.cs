@@ -239,4 +239,22 @@ public class BattleTests
         TestGame.RunUntil(() => hero.GetEffectValue(eSkillEffectType.AttackSpeedUp) == 0, skill.GetDurationTime() + 2);
         Assert.Equal(speed, hero.GetAttackSpeed(), 3);
     }
+
+    // the magic shield guards the weakest allies for its time (8 s, at most 7 at level 1), the sleep stuns for 3 s
+    [Fact]
+    public void MagicShieldAndSleep_LastTheirTime()
+    {
+        Playing();
+        Fighting();
+        Unit hero = Units.GetAllyList().First(u => u.IsAlive() && !u.IsTargetIsNull(true));
+        SkillData shield = new SkillData(eSkillID.MagicShield, hero, 0), sleep = new SkillData(eSkillID.Sleep, hero, 0);
+        shield.SetAndUseSkill(hero);
+        sleep.SetAndUseSkill(hero);
+        Assert.Equal(7, shield.GetDurationTime());
+        Assert.Equal(3, sleep.GetDurationTime(), 1);
+
+        TestGame.Run("seconds 2");
+        Assert.Contains(Units.GetAllyList(), u => u.GetEffectValue(eSkillEffectType.InvincibleMagic) == 8);
+        TestGame.Run("seconds 8"); // both run out, leaving the units as they were
+    }
 }

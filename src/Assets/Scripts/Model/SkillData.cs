@@ -609,6 +609,7 @@ public class SkillData : SkillDataClass
 			targetCount = 3;
 			skillEffectType = eSkillEffectType.InvincibleMagic;
 			skillEffectValue = 8;
+			durationTime = skillEffectValue;
 			buffType = eBuffType.Buff;
 			targetType = eTargetType.Ally;
 			levelUpIncreaseInfoList.Add(new LevelUpIncreaseInfo() { increaseType = eLevelUpIncreaseType.TargetCountIncrease, maxValue = 3 });
@@ -1030,11 +1031,11 @@ public class SkillData : SkillDataClass
 			affectRange = 0;
 			limitLevel = 500;
 			increaseValueFactor = 0.05f;
-			durationTime = GetSkillEffectValue();
 			skillEffectType = eSkillEffectType.Stun;
 			skillEffectValue = 3;
 			levelUpIncreaseInfoList.Add(new LevelUpIncreaseInfo() { increaseType = eLevelUpIncreaseType.StunDurationTimeIncrease, maxValue = GetMinCoolTime() });
 			levelUpIncreaseInfoList.Add(new LevelUpIncreaseInfo() { increaseType = eLevelUpIncreaseType.TargetCountIncrease, maxValue = 7 });
+			durationTime = GetSkillEffectValue();
 
 			effect = EffectManager.GetEffect(eEffectType.SleepyEffect);
 			bi = effect.GetBulletInfo();
