@@ -9,6 +9,7 @@ public class Bullet : MonoBehaviour {
     private Vector2 prevPos = UnityEngine.Vector2.zero;
 
     private bool hitted = false;
+    private bool destroyed = false;
     public bool debugThis = true;
     private List<Unit> damagedUnit = new List<Unit>();
 
@@ -48,6 +49,7 @@ public class Bullet : MonoBehaviour {
 
         fired = false;
         hitted = false;
+        destroyed = false;
         playedBulletAni = false;
 
         sumTimeForDelayFire = 0.0f;
@@ -271,7 +273,7 @@ public class Bullet : MonoBehaviour {
                         }
                     }
 
-                    long damage = Util.ToLong(u.GetMaxHP() * bi.skillEffectValue);
+                    long damage = Util.ToLong(u.GetMaxHP() * factor);
 
                     SetDamage(u, bi.attacker, eDamageType.MagicDamage, damage);    
                 }
@@ -391,7 +393,7 @@ public class Bullet : MonoBehaviour {
 
     void UpdateBullet()
     {        
-        if (hitted == true)
+        if (hitted == true && bi.finishTime <= 0.0f)
         {
             return;
         }
@@ -409,11 +411,13 @@ public class Bullet : MonoBehaviour {
                 if (bi.attacker.IsDead())
                 {
                     DoDestroy();
+                    return;
                 }
 
                 if (bi.target.IsDead())
                 {
                     DoDestroy();
+                    return;
                 }    
             }
 
@@ -443,6 +447,11 @@ public class Bullet : MonoBehaviour {
             {
                 DoDestroy();
             }
+        }
+
+        if (hitted == true)
+        {
+            return;
         }
 
         if (bi.bulletType == eBulletType.FlyToGoal ||
@@ -528,7 +537,7 @@ public class Bullet : MonoBehaviour {
         {
             // Move
             sumTimeForCurve = Mathf.Clamp(sumTimeForCurve + GameManager.Instance.GetDeltaTime(true), 0.0f, bi.timeToGoal);
-            float bunja = (sumTimeForCurve / bi.timeToGoal) * GameManager.Instance.GetGameSpeed();
+            float bunja = Mathf.Clamp01((sumTimeForCurve / bi.timeToGoal) * GameManager.Instance.GetGameSpeed());
 
             float curveH = bi.curveHeight;
             if (bi.attacker.GetCurPos().y < GetTargetPos().y)
@@ -889,7 +898,10 @@ public class Bullet : MonoBehaviour {
             }
             else
             {
-                animator.Play(bi.finishAni);
+                if (bi.gpt == eGamePrefabType.Bullet)
+                {
+                    animator.Play(bi.finishAni);
+                }
 
                 SetDamageByBullet();    
             }
@@ -1020,6 +1032,12 @@ public class Bullet : MonoBehaviour {
     
     public void DoDestroy()
     {
+        if (destroyed)
+        {
+            return;
+        }
+        destroyed = true;
+
         hitted = true;
 
         CancelInvoke();
