@@ -1040,7 +1040,7 @@ public class Unit : MonoBehaviour
 
                     if(SingletonMono_Destroyable<GameManager>.Instance.GetCurrentGameType() == eGameType.Stage && attacker.GetTeam() == eUnitTeam.Ally)
                     {
-                        switch(Util.GetUnitJob(unitID))
+                        switch(Util.GetUnitJob(attacker.unitID))
                         {
                             case eUnitJob.Assassin:
                             case eUnitJob.WarriorDelaer:
@@ -1098,7 +1098,7 @@ public class Unit : MonoBehaviour
                     criticalRate = Mathf.Clamp(criticalRate - GetStatFloatValue(eStatType.Tough), 0, criticalRate);
                     if (Singleton<DataManager>.Instance.userData.IsFinishedShowPrologue())
                     {
-                        criticalRate = Mathf.Clamp(criticalRate - GetStatFloatValue(eStatType.Tough), 0, 0.9f);
+                        criticalRate = Mathf.Clamp(criticalRate, 0, 0.9f);
                         if (criticalRate > UnityEngine.Random.Range(0f, 1f))
                         {
                             combatTextType = eCombatTextType.CriticalDamage;
