@@ -31,6 +31,11 @@ public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
     {
         if (instance == null)
             instance = this as T;
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(gameObject);
     }
