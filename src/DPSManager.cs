@@ -115,20 +115,26 @@ public class DPSManager : SingletonMono_Destroyable<DPSManager>
                 gameTotalDamage[0] += damage;
 
                 // NaN 발생해서 처리
-                if (gameTotalDamage[0] == 0)
-                    dpsInfo.physicsDamageRatio = 0;
-                else
-                    dpsInfo.physicsDamageRatio = (float)((double)dpsInfo.physicsDamage / (double)gameTotalDamage[0]);
+                foreach (DPSInfo info in gameDPSDict.Values)
+                {
+                    if (gameTotalDamage[0] == 0)
+                        info.physicsDamageRatio = 0;
+                    else
+                        info.physicsDamageRatio = (float)((double)info.physicsDamage / (double)gameTotalDamage[0]);
+                }
                 break;
 
             case eDamageType.MagicDamage:
                 dpsInfo.magicDamage += damage;
                 gameTotalDamage[1] += damage;
 
-                if (gameTotalDamage[1] == 0)
-                    dpsInfo.magicDamageRatio = 0;
-                else
-                    dpsInfo.magicDamageRatio = (float)((double)dpsInfo.magicDamage / (double)gameTotalDamage[1]);
+                foreach (DPSInfo info in gameDPSDict.Values)
+                {
+                    if (gameTotalDamage[1] == 0)
+                        info.magicDamageRatio = 0;
+                    else
+                        info.magicDamageRatio = (float)((double)info.magicDamage / (double)gameTotalDamage[1]);
+                }
 
                 break;
         }

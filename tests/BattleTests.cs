@@ -104,6 +104,8 @@ public class BattleTests
             Assert.EndsWith("(" + share + "%)", items[i].damage.text);
         }
         Assert.Equal(total, shown.Sum(s => s.Value.totalDamage));
+        // each hero's share of the physical damage is kept up as the others hit: the shares add up to one
+        Assert.Equal(1, shown.Sum(s => s.Value.physicsDamageRatio), 3);
 
         TestGame.Run("click DPSUI.OnClick_Tab dpsUI/tabItem[1]\nseconds 1");
         Assert.All(UnityEngine.Object.FindObjectsOfType<DPSItem>().Where(i => i.gameObject.activeInHierarchy), i => Assert.EndsWith(": 0(0%)", i.damage.text));
