@@ -113,6 +113,8 @@ public class GettingAssetEffect : MonoBehaviour {
 			for ( int i = 0; i < gold_kind_max; i++ ) {
 				goldList[i].SetActive( false );
 			}
+		} else {
+			DataManager.Instance.UpdateAsset( assetType, amount );
 		}
 		
 		PoolingManager.Instance.ReturnInPooling( poi );
