@@ -291,7 +291,7 @@ public class SoundManager : SingletonMono_Destroyable<SoundManager>
 		{
 			bgmPath = "Sound/Music/" + bgmFile;
 			SetBGM(bgmPath);
-			bgm.volume = GameOption.GetOptionSliderValue(eOptionType.BackgroundSoundVolume);
+			bgm.volume = (GameOption.GetOptionValue(eOptionType.BackgroundSoundOnOff) != 0) ? GameOption.GetOptionSliderValue(eOptionType.BackgroundSoundVolume) : 0f;
 			bgm.loop = false;
 			bgm.time = startTime;
 
