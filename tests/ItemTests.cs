@@ -246,6 +246,25 @@ public class ItemTests
         AssertNoErrors();
     }
 
+    // a mail whose second bow finds the bag full keeps only that bow: taking it again does not give the first bow twice
+    [Fact]
+    public void AMailThatFillsTheBag_KeepsOnlyWhatItCouldNotGive()
+    {
+        int slots = InventoryManager.Instance.GetTotalRowCount() * 7;
+        for (int i = 0; i < slots - 1; i++) Give(eItemID.Sword);
+        MailInfo mail = new MailInfo { title = "선물" };
+        for (int i = 0; i < 2; i++) mail.assetList.Add(new AssetInfoClass { assetType = eAssetType.Item, itemID = eItemID.Bow, itemQuility = eItemQuality.A, amount = 1 });
+        Singleton<DataManager>.Instance.userData.AddMail(mail);
+        TestGame.Run("click UIManager.OnClick_Mail\nseconds 1\nclick MailBoxItem.OnClick_Get\nseconds 1");
+        Assert.Single(Bag, i => i.itemID == eItemID.Bow);
+
+        InventoryManager.Instance.RemoveItem(Bag.First(i => i.itemID == eItemID.Sword));
+        TestGame.Run("click MailBoxItem.OnClick_Get\nseconds 1");
+        Assert.Equal(2, Bag.Count(i => i.itemID == eItemID.Bow));
+        Assert.DoesNotContain(mail, Singleton<DataManager>.Instance.userData.GetMailList());
+        AssertNoErrors();
+    }
+
     [Fact]
     public void Rune_EquipsIntoARuneSlot_AndItsStatsShowInTheRuneStatInfo()
     {

@@ -71,6 +71,7 @@ public class MailBoxItem : MonoBehaviour
                     if (SingletonMono_Destroyable<StorageManager>.Instance.IsFullInventory())
                     {
                         SingletonMono_Destroyable<Toast>.Instance.Show(eToastType.CenterMessage, eToastMessage.FullStorage);
+                        RemoveGrantedItems(i);
                         return;
                     }
                 }
@@ -79,6 +80,7 @@ public class MailBoxItem : MonoBehaviour
                     if (SingletonMono_Destroyable<InventoryManager>.Instance.IsFullInventory())
                     {
                         SingletonMono_Destroyable<Toast>.Instance.Show(eToastType.CenterMessage, eToastMessage.FullInventory);
+                        RemoveGrantedItems(i);
                         return;
                     }
                 }
@@ -115,6 +117,7 @@ public class MailBoxItem : MonoBehaviour
                     {
                         //여유공간이 충분하지 않음.
                         SingletonMono_Destroyable<Toast>.Instance.Show(eToastType.CenterMessage, eToastMessage.FullInventory);
+                        RemoveGrantedItems(i);
                         return;
                     }
 
@@ -147,5 +150,15 @@ public class MailBoxItem : MonoBehaviour
 
         gameObject.SetActive(false);
         mailBoxUI.UpdateInfo();
+    }
+
+    private void RemoveGrantedItems(int count)
+    {
+        for (int k = count - 1; k >= 0; --k)
+        {
+            if (mail.assetList[k].assetType == eAssetType.Item)
+                mail.assetList.RemoveAt(k);
+        }
+        Init(mailBoxUI, mail);
     }
 }
