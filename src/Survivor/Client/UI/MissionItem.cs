@@ -91,7 +91,7 @@ public class MissionItem : MonoBehaviour
         {
             AssetInfoClass assetInfo = mission.GetReward()[i];
 
-            if (assetInfo.assetType != eAssetType.Item)
+            if (assetInfo == null || assetInfo.assetType != eAssetType.Item)
                 continue;
 
             if (SingletonMono_Destroyable<InventoryManager>.Instance.IsFullInventory())
@@ -147,7 +147,7 @@ public class MissionItem : MonoBehaviour
         for (int i = 0; i < mission.GetReward().Count; ++i )
         {
             AssetInfoClass assetInfo = mission.GetReward()[i];
-            if (assetInfo.assetType == eAssetType.Item)
+            if (assetInfo == null || assetInfo.assetType == eAssetType.Item)
                 continue;
 
             Singleton<DataManager>.Instance.UpdateAsset(assetInfo.assetType, assetInfo.amount);
