@@ -109,7 +109,7 @@ public class AStar
                 if (d >= 4)
                 {
                     // 대각선은 양옆이 모두 열려 있을 때만
-                    if (!nodes[x, cur.nodeY].isWalkable || !nodes[cur.nodeX, y].isWalkable)
+                    if (nodes[x, cur.nodeY] == null || !nodes[x, cur.nodeY].isWalkable || nodes[cur.nodeX, y] == null || !nodes[cur.nodeX, y].isWalkable)
                     {
                         continue;
                     }
