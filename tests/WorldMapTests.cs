@@ -103,6 +103,8 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         // my army on the road's node of my stage (800 stages a map)
         List<Node> road = WorldMap.Instance.GetNodeList(0);
         Assert.Equal(Nodes[140, 20], road[0]);
+        // a stage spot every 50 stages along each map's road
+        Assert.Equal(16 * WorldMap.Instance.GetMapCount(), WorldMap.Instance.stageSpotContainer.transform.childCount);
         TestGame.RunUntil(() => (road[(road.Count - 1) * Data.userData.GetCurrentStageLevel() / 800].GetLocalPos() - WorldMap.Instance.myArmy.transform.localPosition).magnitude < 3, 20);
         AssertNoErrors();
     }

@@ -327,30 +327,6 @@ public class WorldMap : SingletonMono_Destroyable<WorldMap>, iWWWResult
 			}
 		}
 
-		for (int j = 0; j < GetMapCount(); j++)
-		{
-			Node node0 = SingletonMono<NodeManager>.Instance.GetNearestNode(GetBaseCampPos(j));
-			Node node1 = SingletonMono<NodeManager>.Instance.GetNearestNode(GetBaseCampPos(j + 1));
-
-			AStar aStar = new AStar(AStar.eAStarType.BestFirstSearch, AStar.eHeuristicType.Manhatan);
-
-			List<Node> nodeList = aStar.FindPath(node0, node1);
-			this.nodeList[j] = nodeList;
-
-			for (int i = 0; i < count; i++)
-			{
-				float p = Mathf.Clamp((((float)(i) * offset)) / 800, 0, 1.0f);
-				int nodeIndex = Mathf.CeilToInt(nodeList.Count * p);
-				{
-					GameObject go = Util.CreateGameObject(eGamePrefabType.UI, "StageSpotItem");
-					go.transform.SetParent(stageSpotContainer.transform);
-					go.transform.localScale = new Vector3(1, 1, 1);
-					go.transform.localPosition = Vector3.zero;
-					go.transform.position = nodeList[nodeIndex].GetWorldPos();
-				}
-			}
-		}
-
 	}
 
 	private void InitStageUnit()
