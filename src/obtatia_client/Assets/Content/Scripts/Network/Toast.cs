@@ -142,6 +142,7 @@ public class Toast : SingletonMono_Destroyable<Toast>, iMessageBox
     public void HideEvent()
     {
         eventMessage.SetActive(false);
+        startedAnimatingUserMessage = false;
         if (messageObject == null)
         {
             return;
@@ -156,6 +157,7 @@ public class Toast : SingletonMono_Destroyable<Toast>, iMessageBox
 
         if (hideAll) {
             eventMessage.SetActive(false);
+            startedAnimatingUserMessage = false;
         }
 
 		if (messageObject == null) {
