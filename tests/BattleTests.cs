@@ -1,4 +1,4 @@
-// The stage battle (issue 5): units fight, damage shows, stages are cleared or lost, the DPS meter, the auto-battle result;
+// The stage battle: units fight, damage shows, stages are cleared or lost, the DPS meter, the auto-battle result;
 // and the damage, buff and skill rules the battle rests on.
 using System;
 using System.Linq;

@@ -74,7 +74,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
-    #region (1) the map, its dungeons, NPCs, objects and the army
+    #region the map, its dungeons, NPCs, objects and the army
     [Fact]
     public void OpeningTheWorldMap_LoadsTheNodes_AndPutsTheDungeonsNpcsObjectsAndArmyOnTheirNodes()
     {
@@ -110,7 +110,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
     }
     #endregion
 
-    #region (2) path finding
+    #region path finding
     [Fact]
     public void AnArmy_SentFromBelowTheWallToAStageBeyondIt_WalksAroundTheWallsEnd()
     {
@@ -208,7 +208,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
     }
     #endregion
 
-    #region (3) the objects
+    #region the objects
     [Fact]
     public void AFullFlowerBox_IsFetchedByTheWorker_IntoTheStorage_ThatTheWorkerBaseShows()
     {
@@ -232,7 +232,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
     }
     #endregion
 
-    #region (4) a world-map dungeon
+    #region a world-map dungeon
     [Fact]
     public void WorldMapDungeon_WithATicket_FightsWithThreeFriendsAndPotions_MailsTheRewards_AndResetReopensIt()
     {
@@ -327,7 +327,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
     }
     #endregion
 
-    #region (5) the other players' armies
+    #region the other players' armies
     [Fact]
     public void OtherPlayersArmies_FromTheServer_StandOnTheirStages_TheGiftPaysGold_AndANewListCostsJewels()
     {
@@ -355,7 +355,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
     }
     #endregion
 
-    #region (6) the dungeon menu
+    #region the dungeon menu
     [Fact]
     public void DungeonMenu_ListsTheThreeDungeonsAndTheirRewards_AndEnterFightsOne_ThenConfirmReturns()
     {
