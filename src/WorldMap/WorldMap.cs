@@ -282,7 +282,7 @@ public class WorldMap : SingletonMono_Destroyable<WorldMap>, iWWWResult
 	private void InitStageSpot()
 	{
 		int offset = 50;
-		int count = 800 / offset;
+		int count = MapArmy.STAGE_PER_MAP / offset;
 
 		int totalSum = -offset;
 		for (int j = 0; j < GetMapCount(); j++)
@@ -297,7 +297,7 @@ public class WorldMap : SingletonMono_Destroyable<WorldMap>, iWWWResult
 
 			for (int i = 0; i < count; i++)
 			{
-				float p = Mathf.Clamp((((float)(i) * offset)) / 800, 0, 1.0f);
+				float p = Mathf.Clamp((((float)(i) * offset)) / MapArmy.STAGE_PER_MAP, 0, 1.0f);
 				int nodeIndex = Mathf.CeilToInt(nodeList.Count * p);
 
 				totalSum += offset;
