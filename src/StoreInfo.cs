@@ -73,7 +73,7 @@ public class StoreInfo : StoreInfoClass
 			return eStoreType.JewelShop;
 		}
 
-		return (eStoreType)0;
+		return eStoreType.FreeShop;
 	}
 
 	public eAssetType GetNeedAsset()
