@@ -98,6 +98,7 @@ public class MissionItem : MonoBehaviour
             {
                 //여유공간이 충분하지 않음.
                 SingletonMono_Destroyable<Toast>.Instance.Show(eToastType.CenterMessage, eToastMessage.FullInventory);
+                RemoveGrantedItems(i);
                 return;
             }
 
@@ -125,6 +126,7 @@ public class MissionItem : MonoBehaviour
                 {
                     //여유공간이 충분하지 않음.
                     SingletonMono_Destroyable<Toast>.Instance.Show(eToastType.CenterMessage, eToastMessage.FullInventory);
+                    RemoveGrantedItems(i);
                     return;
                 }
 
@@ -215,5 +217,16 @@ public class MissionItem : MonoBehaviour
 
 		gameObject.SetActive(false);
 		missionUI.grid.Reposition();
+    }
+
+    //보상에서 이미 받은 아이템은 빼서 다시 받지 않게 함
+    private void RemoveGrantedItems(int count)
+    {
+        for (int k = count - 1; k >= 0; --k)
+        {
+            if (mission.GetReward()[k] != null && mission.GetReward()[k].assetType == eAssetType.Item)
+                mission.GetReward().RemoveAt(k);
+        }
+        Init(missionUI, mission);
     }
 }

@@ -214,6 +214,28 @@ public class QuestTests : IClassFixture<QuestGame>
         Assert.Contains("퀘스트 완료를 자동화", GuideManager.Instance.text.text);
         Assert.True(GuideManager.Instance.IsShow());
         CloseGuide();
+
+        // a sword, a staff and a bow with room for two: the bow is paid once a slot is free, the others not again
+        MissionInfo auto = User.missionData.missionList[(int)eMissionID.SetQuestAuto];
+        auto.completed = true;
+        List<ItemInfo> bag = User.userInventoryData.GetItemList(), filler = new List<ItemInfo>();
+        while (InventoryManager.Instance.GetEmptySlotCount() > 2)
+        {
+            InventoryManager.Instance.AddItem(Singleton<ItemData>.Instance.GetItem(eItemID.ClothArmor, eItemQuality.C), 1);
+            filler.Add(bag.Last());
+        }
+        int weapons = bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow);
+        TestGame.Run("click MissionManager.OnClick_Item\nseconds 0.5\nclick MissionItem.OnClick_GetReward\nseconds 0.5");
+        Assert.Equal(weapons + 2, bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow));
+        Assert.False(auto.getReward, Errors);
+
+        InventoryManager.Instance.RemoveItem(filler[0]);
+        TestGame.Run("click MissionItem.OnClick_GetReward\nseconds 0.5");
+        Assert.Equal(weapons + 3, bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow));
+        Assert.True(auto.getReward, Errors);
+        foreach (ItemInfo extra in filler.Skip(1)) InventoryManager.Instance.RemoveItem(extra);
+        TestGame.Run("click MessageBoxManager.OnClick_Close\nseconds 1");
+        CloseGuide();
     }
 
     [Fact]
@@ -240,6 +262,7 @@ public class QuestTests : IClassFixture<QuestGame>
         MissionManager.Instance.UpdateInfo();
         CloseBoxes();
     }
+
     #endregion
 
     #region achievements

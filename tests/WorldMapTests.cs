@@ -303,6 +303,9 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Game>
         Assert.Equal(1, Data.GetAssetAmount(eAssetType.DungeonTicket));
 
         dungeon.SetCleared();
+        // refused, the open window still follows the dungeon: cleared, it shows the time to wait
+        Run("seconds 2");
+        Assert.True(window.buttonsContainer[1].activeSelf && !window.buttonsContainer[0].activeSelf);
         SetAsset(eAssetType.ResetTicket, 0);
         Run("click MessageBoxManager.OnClick_Close\nseconds 1\nclick WorldMapUnit.DoTouch\nseconds 1\nclick WorldMapDungeon.OnClick_DungeonReset\nseconds 1");
         Assert.True(MessageBoxManager.Instance.IsShowMessageBox(eMessageBoxType.NotEnoughAssetConfirm));

@@ -382,8 +382,6 @@ public class WorldMapDungeon : MonoBehaviour, iWWWResult, iMessageBox
             return;
         }
 
-        this.enterDungeon = true;
-
         int toggleCount = 0;
 
         for (int i = 0; i < this.dungeonFriendList.Count; i++)
@@ -408,6 +406,8 @@ public class WorldMapDungeon : MonoBehaviour, iWWWResult, iMessageBox
                                                string.Empty);
             return;
         }
+
+        this.enterDungeon = true;
 
         this.usedPotionList.Clear();
 
