@@ -224,14 +224,15 @@ public class QuestTests : IClassFixture<QuestGame>
             InventoryManager.Instance.AddItem(Singleton<ItemData>.Instance.GetItem(eItemID.ClothArmor, eItemQuality.C), 1);
             filler.Add(bag.Last());
         }
-        int weapons = bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow);
+        int Weapons() => bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow);
+        int weapons = Weapons();
         TestGame.Run("click MissionManager.OnClick_Item\nseconds 0.5\nclick MissionItem.OnClick_GetReward\nseconds 0.5");
-        Assert.Equal(weapons + 2, bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow));
+        Assert.Equal(weapons + 2, Weapons());
         Assert.False(auto.getReward, Errors);
 
         InventoryManager.Instance.RemoveItem(filler[0]);
         TestGame.Run("click MissionItem.OnClick_GetReward\nseconds 0.5");
-        Assert.Equal(weapons + 3, bag.Count(i => i.itemID == eItemID.Sword || i.itemID == eItemID.Staff || i.itemID == eItemID.Bow));
+        Assert.Equal(weapons + 3, Weapons());
         Assert.True(auto.getReward, Errors);
         foreach (ItemInfo extra in filler.Skip(1)) InventoryManager.Instance.RemoveItem(extra);
         TestGame.Run("click MessageBoxManager.OnClick_Close\nseconds 1");
@@ -262,7 +263,6 @@ public class QuestTests : IClassFixture<QuestGame>
         MissionManager.Instance.UpdateInfo();
         CloseBoxes();
     }
-
     #endregion
 
     #region achievements
